@@ -1,0 +1,212 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Data;
+using System.IO;
+
+namespace UDiskDecodeData
+{
+    public class DatLog
+    {
+        private static DatLog instance = null;
+        public static DatLog Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    instance = new DatLog();
+                }
+                return instance;
+            }
+        }
+
+        public DatLog()
+        {
+            // Check-type codes 0 to 5 index this table, for example code 1 gives 'O'.
+            CheckInTag = new char[] { 'I', 'O', '0', '1', 'i', 'o', 'U', 'u' };
+        }
+
+        /// <summary>
+        /// Each byte pair gives one character: (first - 120) is the high nibble and (second - 122)
+        /// the low one, so bytes 124 and 123 give 0x41, 'A'. Values above 127 become '?'. An odd
+        /// byte count throws, and the spare last slot leaves a trailing '0'.
+        /// </summary>
+        private string Decrypt(byte[] str)
+        {
+
+            int i, chInit, chEnd;
+            int Count = 0;
+            i = 0;
+            int strLen = str.Length;
+            short chLast;
+            string Result = new string('0', strLen / 2 + 1);
+            char[] cs = Result.ToCharArray();
+            for (; i < strLen; i = i + 2)
+            {
+                chInit = (str[i] - 120);
+                chLast = (Int16)(str[i + 1]);
+                chEnd = (chLast - 122);
+                cs[Count] = System.Text.Encoding.ASCII.GetChars(BitConverter.GetBytes((((chInit << 4) + chEnd))))[0];
+                Count++;
+            }
+            Result = "";
+            foreach (char str1 in cs)
+            {
+                Result = Result + str1;
+            }
+            return Result;
+        }
+
+        /// <summary>
+        /// Tries the current culture first; otherwise "--" becomes "-" and single dashes are
+        /// dropped, so "a-b--c" reads as "ab-c". A second failure throws and the line is skipped.
+        /// </summary>
+        private DateTime AnsiStr2DateTime(string s)
+        {
+            try
+            {
+                return Convert.ToDateTime(s);
+            }
+            catch
+            {
+                s = s.Replace("--", ".");
+                s = s.Replace("-", "");
+                s = s.Replace(".", "-");
+                return Convert.ToDateTime(s);
+            }
+        }
+        private char[] CheckInTag;       
+        /// <summary>
+        /// These counters are never reset, so they keep growing across imports on the same
+        /// instance.
+        /// </summary>
+        private int recCount;
+        private int addNum;
+
+        /// <summary>
+        /// Lines end in CRLF and hold tab-separated badge, time, device number, check type and
+        /// verification method; text after the last CRLF is ignored. A read or decode failure
+        /// returns an empty list.
+        /// </summary>
+        public List<OBMEVAN.Data.Model.StdUDiskModel.TLoginfo> ImportLog(string FileName)
+        {
+            List<OBMEVAN.Data.Model.StdUDiskModel.TLoginfo> temp = new List<OBMEVAN.Data.Model.StdUDiskModel.TLoginfo>();
+            try
+            {
+                for (int kk = 0; kk < 1; kk++)
+                {
+                    int temp1;
+                    int nI;
+                    string st;
+                    string spin;
+                    string smid;
+                    string sthecheck;
+                    DateTime scheck;
+                    string stmp;
+                    string str = Decrypt(File.ReadAllBytes(FileName));
+
+                    temp1 = str.Length;
+                    nI = str.IndexOf("\r\n");
+                    while (nI >= 0)
+                    {
+
+                        st = str.Substring(0, nI);
+                        str = str.Substring(nI + 2, str.Length - nI - 2);
+                        // A line with no tab or an empty badge is skipped.
+                        temp1 = st.IndexOf("\t");
+                        if (temp1 < 0)
+                            temp1 = 0;
+                        sthecheck = st.Substring(0, temp1);
+                        stmp = sthecheck.Trim();
+                        if (stmp == "")
+                        {
+                            nI = str.IndexOf("\r\n");
+                            continue;
+                        }
+                        try
+                        {
+
+                            st = st.Substring(temp1 + 1);
+                            // A missing tab makes Substring throw, dropping the whole line.
+                            temp1 = st.IndexOf("\t");
+
+
+                            sthecheck = st.Substring(0, temp1);
+                            scheck = AnsiStr2DateTime(sthecheck);
+
+                            st = st.Substring(temp1 + 1);
+                            temp1 = st.IndexOf("\t");
+
+                            smid = st.Substring(0, temp1);
+                            st = st.Substring(temp1 + 1);
+                            temp1 = st.IndexOf("\t");
+
+                            sthecheck = st.Substring(0, temp1);
+                            try
+                            {
+                                // A check type above 5 or not a number falls back to 0.
+                                if (Convert.ToInt32(sthecheck) > 5)
+                                    sthecheck = "0";
+                            }
+                            catch
+                            {
+                                sthecheck = "0";
+                            }
+
+
+                            st = st.Substring(temp1 + 1);
+                            temp1 = st.IndexOf("\t");
+                            if (temp1 > 0)
+                            {
+                                spin = st.Substring(0, temp1);
+                            }
+                            else
+                            {
+                                spin = st;
+                            }
+
+                            try
+                            {
+                                 OBMEVAN.Data.Model.StdUDiskModel.TLoginfo tlog;
+                                 tlog = new OBMEVAN.Data.Model.StdUDiskModel.TLoginfo();
+                                 tlog.BADGENUMBER = stmp.Trim();
+                                 tlog.macid = Convert.ToInt32(smid);
+                                 tlog.checktime = scheck;
+                                 // A negative check type throws here, dropping the record before
+                                 // it is counted.
+                                 tlog.checktype = CheckInTag[Convert.ToInt32(sthecheck)];
+                                 tlog.verifyType = Convert.ToInt32(spin);
+                                 if (Convert.ToInt32(sthecheck) != 255)
+                                 {
+                                     temp.Add(tlog);
+                                     addNum++;
+                                 }
+                                 recCount++;
+
+                            }
+                            catch
+                            {
+
+                            }
+
+                        }
+                        catch
+                        {
+
+                        }
+
+                        nI = str.IndexOf("\r\n");
+
+                    }
+
+                }
+            }
+            catch
+            {
+            }
+
+            return temp;
+        }
+    }
+}
