@@ -89,9 +89,9 @@ namespace UDiskDecodeData
         /// verification method; text after the last CRLF is ignored. A read or decode failure
         /// returns an empty list.
         /// </summary>
-        public List<OBMEVAN.Data.Model.StdUDiskModel.TLoginfo> ImportLog(string FileName)
+        public List<TLoginfo> ImportLog(string FileName)
         {
-            List<OBMEVAN.Data.Model.StdUDiskModel.TLoginfo> temp = new List<OBMEVAN.Data.Model.StdUDiskModel.TLoginfo>();
+            List<TLoginfo> temp = new List<TLoginfo>();
             try
             {
                 for (int kk = 0; kk < 1; kk++)
@@ -168,8 +168,8 @@ namespace UDiskDecodeData
 
                             try
                             {
-                                 OBMEVAN.Data.Model.StdUDiskModel.TLoginfo tlog;
-                                 tlog = new OBMEVAN.Data.Model.StdUDiskModel.TLoginfo();
+                                 TLoginfo tlog;
+                                 tlog = new TLoginfo();
                                  tlog.BADGENUMBER = stmp.Trim();
                                  tlog.macid = Convert.ToInt32(smid);
                                  tlog.checktime = scheck;
