@@ -743,9 +743,9 @@ namespace OBMEVAN.MachinesManager.UDisk
             // Columns the device does not describe are dropped.
             TransportRow(dtSource, dtTemp);
             ProtocolData = GenerateProtocolData(dtTemp);
-            // The buffer is sized by the character count of ProtocolData. This assumes the encoded
-            // output is no larger than its text.
-            databuffer = new byte[ProtocolData.Length];
+            // The buffer is sized by the text's UTF-8 byte count, at least what the text takes once
+            // marshaled (UTF-8 under Mono); this assumes the encoded output is no larger than that.
+            databuffer = new byte[Encoding.UTF8.GetByteCount(ProtocolData)];
             result=ProtocolDataToBuffer(ref databuffer[0], ProtocolData,FieldDescription,dtTemp.TableName);
             if (result >= 0)
             {

@@ -103,7 +103,7 @@ namespace OBMEVAN.MachinesManager.UDisk
                             // example, PIN 12 with PIN2 "0" gives BadgeNumber "12".
                             model.BadgeNumber = (string.IsNullOrEmpty(lst[j].PIN2) || lst[j].PIN2 == "0") ? (lst[j].PIN.ToString()) : lst[j].PIN2;
                             model.Privilege = lst[j].Privilege;
-                            model.TimeZones = lst[j].TimeZones.ToString();
+                            model.TimeZones = string.Join(",", lst[j].TimeZones);
                             lstUserInfo.Add(model);
                         }
                     }
