@@ -1,0 +1,12 @@
+using System.Data;
+
+namespace OBMEVAN.Data.IDAL
+{
+    /// <summary>
+    /// Access levels and their members.
+    /// </summary>
+    public interface ILevelDataClass
+    {
+        DataSet GetList();
+    }
+}
