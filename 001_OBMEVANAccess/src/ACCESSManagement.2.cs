@@ -67,7 +67,7 @@ namespace OBMEVAN.Access
         {
             InitializeComponent();
 
-            DevExpressHelper.InitImageList(gridView4, "gcCheck");
+            DevExpressHelper.InitImageList(gridView4, "gccheck");
             DevExpressHelper.InitImageList(gridUser, "grdClmCheck");
             DevExpressHelper.InitImageList(grd_browview, "grdClmCheckRight");
 
