@@ -1,0 +1,113 @@
+using OBMEVAN.Data.IDAL;
+using OBMEVAN.Data.OleDbDAL.DAL;
+
+namespace OBMEVAN.Data.DAL
+{
+    /// <summary>
+    /// Creates the DALs of a database type. Only "OleDb" has DALs; it is also the default.
+    /// </summary>
+    public static class DataAccess
+    {
+        public const string OleDb = "OleDb";
+
+        public static IUDiskManagement CreateUDiskManagement(string dataBaseType = OleDb)
+        {
+            switch (dataBaseType)
+            {
+                case OleDb:
+                default:
+                    return new UDiskManagementDAL();
+            }
+        }
+
+        public static IUserInfo CreateUserInfo(string dataBaseType = OleDb)
+        {
+            switch (dataBaseType)
+            {
+                case OleDb:
+                default:
+                    return new UserInfoDAL();
+            }
+        }
+
+        public static ITemplate CreateTemplate(string dataBaseType = OleDb)
+        {
+            switch (dataBaseType)
+            {
+                case OleDb:
+                default:
+                    return new TemplateDAL();
+            }
+        }
+
+        public static IAccTimeseg CreateAccTimeseg(string dataBaseType = OleDb)
+        {
+            switch (dataBaseType)
+            {
+                case OleDb:
+                default:
+                    return new AccTimesegDAL();
+            }
+        }
+
+        public static IAccHolidays CreateAccHolidays(string dataBaseType = OleDb)
+        {
+            switch (dataBaseType)
+            {
+                case OleDb:
+                default:
+                    return new AccHolidaysDAL();
+            }
+        }
+
+        public static IStructDescription CreateStructDescription(string dataBaseType = OleDb)
+        {
+            switch (dataBaseType)
+            {
+                case OleDb:
+                default:
+                    return new StructDescriptionDAL();
+            }
+        }
+
+        public static IAccLevelsetEmp CreateAccLevelsetEmp(string dataBaseType = OleDb)
+        {
+            switch (dataBaseType)
+            {
+                case OleDb:
+                default:
+                    return new AccLevelsetEmpDAL();
+            }
+        }
+
+        public static IAccLevelsetDoorGroup CreateAccLevelsetDoorGroup(string dataBaseType = OleDb)
+        {
+            switch (dataBaseType)
+            {
+                case OleDb:
+                default:
+                    return new AccLevelsetDoorGroupDAL();
+            }
+        }
+
+        public static IPersonnelIssuecard CreatePersonnelIssuecard(string dataBaseType = OleDb)
+        {
+            switch (dataBaseType)
+            {
+                case OleDb:
+                default:
+                    return new PersonnelIssuecardDAL();
+            }
+        }
+
+        public static IMachines CreateMachines(string connectionString, string dataBaseType = OleDb)
+        {
+            switch (dataBaseType)
+            {
+                case OleDb:
+                default:
+                    return new MachinesDAL(connectionString);
+            }
+        }
+    }
+}
