@@ -12,7 +12,7 @@ namespace OBMEVAN.Tests
         /// Writes text in the attlog.dat encoding: each character as the byte pair
         /// (high nibble + 120, low nibble + 122).
         /// </summary>
-        public static void WriteAttLog(string path, string text)
+        internal static void WriteAttLog(string path, string text)
         {
             byte[] data = new byte[text.Length * 2];
             for (int i = 0; i < text.Length; i++)
