@@ -148,7 +148,7 @@ namespace OBMEVAN.Access
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype1_start2"]), Convert.ToDateTime(dt.Rows[i]["holidaytype1_end2"]))
                                         + "\t";
                                     ActiveFlagSqlValue +="Hol1Time3="
-                                        + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype1_start2"]), Convert.ToDateTime(dt.Rows[i]["holidaytype1_end3"]))
+                                        + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype1_start3"]), Convert.ToDateTime(dt.Rows[i]["holidaytype1_end3"]))
                                         + "\t";
                                     ActiveFlagSqlValue +="Hol2Time1="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype2_start1"]), Convert.ToDateTime(dt.Rows[i]["holidaytype2_end1"]))
@@ -157,7 +157,7 @@ namespace OBMEVAN.Access
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype2_start2"]), Convert.ToDateTime(dt.Rows[i]["holidaytype2_end2"]))
                                         + "\t";
                                     ActiveFlagSqlValue +="Hol2Time3="
-                                        + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype2_start2"]), Convert.ToDateTime(dt.Rows[i]["holidaytype2_end3"]))
+                                        + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype2_start3"]), Convert.ToDateTime(dt.Rows[i]["holidaytype2_end3"]))
                                         + "\t";
                                     ActiveFlagSqlValue +="Hol3Time1="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype3_start1"]), Convert.ToDateTime(dt.Rows[i]["holidaytype3_end1"]))
@@ -166,7 +166,7 @@ namespace OBMEVAN.Access
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype3_start2"]), Convert.ToDateTime(dt.Rows[i]["holidaytype3_end2"]))
                                         + "\t";
                                     ActiveFlagSqlValue +="Hol3Time3="
-                                        + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype3_start2"]), Convert.ToDateTime(dt.Rows[i]["holidaytype3_end3"]))
+                                        + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype3_start3"]), Convert.ToDateTime(dt.Rows[i]["holidaytype3_end3"]))
                                         + "\t";
                                     // Ends this timezone's record. The next matching timezone
                                     // starts on a new line.
@@ -251,7 +251,7 @@ namespace OBMEVAN.Access
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype1_start2"]), Convert.ToDateTime(dt.Rows[i]["holidaytype1_end2"]))
                                 + "\t";
                             ActiveFlagSqlValue += "Hol1Time3="
-                                + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype1_start2"]), Convert.ToDateTime(dt.Rows[i]["holidaytype1_end3"]))
+                                + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype1_start3"]), Convert.ToDateTime(dt.Rows[i]["holidaytype1_end3"]))
                                 + "\t";
                             ActiveFlagSqlValue += "Hol2Time1="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype2_start1"]), Convert.ToDateTime(dt.Rows[i]["holidaytype2_end1"]))
@@ -260,7 +260,7 @@ namespace OBMEVAN.Access
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype2_start2"]), Convert.ToDateTime(dt.Rows[i]["holidaytype2_end2"]))
                                 + "\t";
                             ActiveFlagSqlValue += "Hol2Time3="
-                                + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype2_start2"]), Convert.ToDateTime(dt.Rows[i]["holidaytype2_end3"]))
+                                + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype2_start3"]), Convert.ToDateTime(dt.Rows[i]["holidaytype2_end3"]))
                                 + "\t";
                             ActiveFlagSqlValue += "Hol3Time1="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype3_start1"]), Convert.ToDateTime(dt.Rows[i]["holidaytype3_end1"]))
@@ -269,7 +269,7 @@ namespace OBMEVAN.Access
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype3_start2"]), Convert.ToDateTime(dt.Rows[i]["holidaytype3_end2"]))
                                 + "\t";
                             ActiveFlagSqlValue += "Hol3Time3="
-                                + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype3_start2"]), Convert.ToDateTime(dt.Rows[i]["holidaytype3_end3"]))
+                                + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype3_start3"]), Convert.ToDateTime(dt.Rows[i]["holidaytype3_end3"]))
                                 + "\t";
                             // Ends the record for this timezone row.
                             ActiveFlagSqlValue += "\r\n";

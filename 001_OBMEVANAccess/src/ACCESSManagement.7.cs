@@ -410,9 +410,9 @@ namespace OBMEVAN.Access
                 //从设备管理中获取设备数据。and 是权限控制的的设备列表。包括了这些数据。
                 List<Machines> list = bll.GetModelList("id in(select distinct  accdoor_device_id from acc_levelset_door_group order by accdoor_device_id) and device_type = " 
                     + (int)DeviceTypeName.ACCESS 
-                    + "or device_type ="
+                    + " or device_type ="
                     +(int)DeviceTypeName.ACCESS_2D
-                    +"or device_type ="
+                    +" or device_type ="
                     +(int)DeviceTypeName.ParkingArea);//门禁设备本身就是权限可以管理的设备
                 if (list == null || list.Count == 0)
                 {

@@ -70,6 +70,12 @@ namespace OBMEVAN.Data.OleDbDAL.DAL
                 model.utabledesc = row["utabledesc"] as byte[] ?? Encoding.Default.GetBytes(row["utabledesc"].ToString());
                 model.UDataTableDescription = Encoding.Default.GetString(model.utabledesc);
             }
+            else
+            {
+                // No description downloaded yet: an empty one. The window's export (AM.7:452)
+                // decodes it without a null check, then skips the machine as having no tables.
+                model.utabledesc = new byte[0];
+            }
             string tft = row["IsTFTMachine"].ToString();
             model.IsTFTMachine = tft == "1" || tft.Equals("true", StringComparison.OrdinalIgnoreCase);
             if (row["FpVersion"].ToString() != "")
