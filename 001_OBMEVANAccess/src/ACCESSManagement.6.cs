@@ -558,7 +558,7 @@ namespace OBMEVAN.Access
                         if (list[j].Name == "user.u")
                         {
                             isUserdata = GetUData(path, userTable, "user");
-                            if (m_userData.Rows.Count <= 0)
+                            if (userTable.Rows.Count <= 0)
                             {
                                 m_wait.ShowInfos(ShowMsgInfos.GetInfo("NoDate", "没有数据导入"));
                             }

@@ -171,10 +171,11 @@ namespace OBMEVAN.Access
                     FileStream file = new FileStream(filePath, FileMode.Open, FileAccess.ReadWrite);
                     byte[] datas = OBMEVAN.Utils.SysFile.Read(file);
                     file.Close();
-                    // Sized to three times the raw length; the raw bytes fill the first third and
-                    // the rest starts zeroed. The buffer is handed to the decoder by reference to
-                    // its first element, together with the raw length.
-                    byte[] realData = new byte[datas.Length*3];
+                    // Sized to three times the raw length, plus one byte so that an empty file
+                    // still has a first element; the raw bytes come first and the rest starts
+                    // zeroed. The buffer is handed to the decoder by reference to its first
+                    // element, together with the raw length.
+                    byte[] realData = new byte[datas.Length*3 + 1];
 
                     Array.Copy(datas, realData, datas.Length);
                     //解析考勤记录数据
