@@ -1,4 +1,3 @@
-extern alias oledb;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -12,8 +11,7 @@ using OBMEVAN.Data.DBUtility;
 using OBMEVAN.Data.Model;
 using OBMEVAN.Data.Model.StdUDiskModel;
 using Xunit;
-using OleDbParameter = oledb::System.Data.OleDb.OleDbParameter;
-using OleDbType = oledb::System.Data.OleDb.OleDbType;
+using static OBMEVAN.Tests.FormFixture;
 
 namespace OBMEVAN.Tests
 {
@@ -45,13 +43,6 @@ namespace OBMEVAN.Tests
         {
             this.db = db;
             DbHelperOleDb.connectionString = db.ConnectionString;
-        }
-
-        static void Exec(string sql, params object[] values)
-        {
-            OleDbParameter[] parameters = values.Select((v, i) => new OleDbParameter("@p" + i,
-                v is int ? OleDbType.Integer : v is byte[] ? OleDbType.Binary : OleDbType.VarChar, 0) { Value = v }).ToArray();
-            Assert.Equal(1, DbHelperOleDb.ExecuteSql(sql, parameters));
         }
 
         static DataRow[] Rows(DataSet ds)

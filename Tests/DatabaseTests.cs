@@ -1,4 +1,3 @@
-extern alias oledb;
 using System;
 using System.Data;
 using System.IO;
@@ -7,8 +6,7 @@ using OBMEVAN.Data.DBUtility;
 using OBMEVAN.Data.OleDbDAL;
 using OBMEVAN.Data.OleDbDAL.DAL;
 using Xunit;
-using OleDbParameter = oledb::System.Data.OleDb.OleDbParameter;
-using OleDbType = oledb::System.Data.OleDb.OleDbType;
+using static OBMEVAN.Tests.FormFixture;
 
 namespace OBMEVAN.Tests
 {
@@ -50,13 +48,6 @@ namespace OBMEVAN.Tests
                 Exec(door, 1, 1, 10);
                 Exec(door, 1, 2, 20);
                 Exec(door, 2, 4, 20);
-            }
-
-            static void Exec(string sql, params object[] values)
-            {
-                OleDbParameter[] parameters = values.Select((v, i) => new OleDbParameter("@p" + i,
-                    v is int ? OleDbType.Integer : v is DateTime ? OleDbType.Date : v is byte[] ? OleDbType.Binary : OleDbType.VarChar, 0) { Value = v }).ToArray();
-                Assert.Equal(1, DbHelperOleDb.ExecuteSql(sql, parameters));
             }
 
             public void Dispose()

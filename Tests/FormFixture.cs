@@ -114,10 +114,11 @@ namespace OBMEVAN.Tests
                 new AccLevelsetDoorGroupBll(MainForm._ia).Add(new AccLevelsetDoorGroup { acclevelset_id = 1, accdoor_no_exp = 1, accdoor_device_id = id });
         }
 
-        static void Exec(string sql, params object[] values)
+        /// <summary>Runs SQL with positional parameters on the current database; asserts one row changed.</summary>
+        public static void Exec(string sql, params object[] values)
         {
-            DbHelperOleDb.ExecuteSql(sql, values.Select((v, i) => new OleDbParameter("@p" + i,
-                v is int ? OleDbType.Integer : v is byte[] ? OleDbType.Binary : OleDbType.VarChar, 0) { Value = v }).ToArray());
+            Assert.Equal(1, DbHelperOleDb.ExecuteSql(sql, values.Select((v, i) => new OleDbParameter("@p" + i,
+                v is int ? OleDbType.Integer : v is DateTime ? OleDbType.Date : v is byte[] ? OleDbType.Binary : OleDbType.VarChar, 0) { Value = v }).ToArray()));
         }
 
         public T Get<T>(string field)

@@ -1,4 +1,3 @@
-extern alias oledb;
 using System;
 using System.Data;
 using System.Drawing;
@@ -12,8 +11,6 @@ using OBMEVAN.Data.BLL;
 using OBMEVAN.Data.DBUtility;
 using OBMEVAN.Data.Model;
 using Xunit;
-using OleDbParameter = oledb::System.Data.OleDb.OleDbParameter;
-using OleDbType = oledb::System.Data.OleDb.OleDbType;
 
 namespace OBMEVAN.Tests
 {
@@ -129,8 +126,7 @@ namespace OBMEVAN.Tests
         public void DeleteButton_DeletesTheIssuedCardsOfTheCheckedRowsAfterAsking()
         {
             foreach (DataRow user in Left.Rows)
-                DbHelperOleDb.ExecuteSql("insert into personnel_issuecard(id, UserID) values(@id, @id)",
-                    new OleDbParameter("@id", OleDbType.Integer, 4) { Value = int.Parse(user["UID"].ToString()) });
+                FormFixture.Exec("insert into personnel_issuecard(id, UserID) values(@p0, @p1)", int.Parse(user["UID"].ToString()), int.Parse(user["UID"].ToString()));
             DataTable review = new DataTable();
             review.Columns.Add("Check");
             review.Rows.Add("False");
