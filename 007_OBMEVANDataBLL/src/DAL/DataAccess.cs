@@ -4,7 +4,7 @@ using OBMEVAN.Data.OleDbDAL.DAL;
 namespace OBMEVAN.Data.DAL
 {
     /// <summary>
-    /// Creates the DALs of a database type. Only "OleDb" has DALs; it is also the default.
+    /// Creates the DALs of a database type. Only "OleDb" has DALs, so every type gets those.
     /// </summary>
     public static class DataAccess
     {
@@ -12,102 +12,52 @@ namespace OBMEVAN.Data.DAL
 
         public static IUDiskManagement CreateUDiskManagement(string dataBaseType = OleDb)
         {
-            switch (dataBaseType)
-            {
-                case OleDb:
-                default:
-                    return new UDiskManagementDAL();
-            }
+            return new UDiskManagementDAL();
         }
 
         public static IUserInfo CreateUserInfo(string dataBaseType = OleDb)
         {
-            switch (dataBaseType)
-            {
-                case OleDb:
-                default:
-                    return new UserInfoDAL();
-            }
+            return new UserInfoDAL();
         }
 
         public static ITemplate CreateTemplate(string dataBaseType = OleDb)
         {
-            switch (dataBaseType)
-            {
-                case OleDb:
-                default:
-                    return new TemplateDAL();
-            }
+            return new TemplateDAL();
         }
 
         public static IAccTimeseg CreateAccTimeseg(string dataBaseType = OleDb)
         {
-            switch (dataBaseType)
-            {
-                case OleDb:
-                default:
-                    return new AccTimesegDAL();
-            }
+            return new AccTimesegDAL();
         }
 
         public static IAccHolidays CreateAccHolidays(string dataBaseType = OleDb)
         {
-            switch (dataBaseType)
-            {
-                case OleDb:
-                default:
-                    return new AccHolidaysDAL();
-            }
+            return new AccHolidaysDAL();
         }
 
         public static IStructDescription CreateStructDescription(string dataBaseType = OleDb)
         {
-            switch (dataBaseType)
-            {
-                case OleDb:
-                default:
-                    return new StructDescriptionDAL();
-            }
+            return new StructDescriptionDAL();
         }
 
         public static IAccLevelsetEmp CreateAccLevelsetEmp(string dataBaseType = OleDb)
         {
-            switch (dataBaseType)
-            {
-                case OleDb:
-                default:
-                    return new AccLevelsetEmpDAL();
-            }
+            return new AccLevelsetEmpDAL();
         }
 
         public static IAccLevelsetDoorGroup CreateAccLevelsetDoorGroup(string dataBaseType = OleDb)
         {
-            switch (dataBaseType)
-            {
-                case OleDb:
-                default:
-                    return new AccLevelsetDoorGroupDAL();
-            }
+            return new AccLevelsetDoorGroupDAL();
         }
 
         public static IPersonnelIssuecard CreatePersonnelIssuecard(string dataBaseType = OleDb)
         {
-            switch (dataBaseType)
-            {
-                case OleDb:
-                default:
-                    return new PersonnelIssuecardDAL();
-            }
+            return new PersonnelIssuecardDAL();
         }
 
         public static IMachines CreateMachines(string connectionString, string dataBaseType = OleDb)
         {
-            switch (dataBaseType)
-            {
-                case OleDb:
-                default:
-                    return new MachinesDAL(connectionString);
-            }
+            return new MachinesDAL(connectionString);
         }
     }
 }
