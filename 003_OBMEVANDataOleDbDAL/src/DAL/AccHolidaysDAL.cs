@@ -57,12 +57,7 @@ namespace OBMEVAN.Data.OleDbDAL.DAL
             strSql.Append("holiday_name,holiday_type,start_date,end_date,loop_by_year,create_operator)");
             strSql.Append(" values (");
             strSql.Append("@holiday_name,@holiday_type,@start_date,@end_date,@loop_by_year,@create_operator)");
-            if (DbHelperOleDb.ExecuteSql(strSql.ToString(), GetParameters(model)) <= 0)
-            {
-                return 0;
-            }
-            object obj = DbHelperOleDb.GetSingle("select max(id) from acc_holidays");
-            return obj == null ? 0 : Convert.ToInt32(obj);
+            return DbHelperOleDb.Insert(strSql.ToString(), "acc_holidays", "id", GetParameters(model));
         }
 
         /// <summary>

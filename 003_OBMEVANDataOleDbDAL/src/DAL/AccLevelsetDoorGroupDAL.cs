@@ -26,12 +26,7 @@ namespace OBMEVAN.Data.OleDbDAL.DAL
             parameters[0].Value = model.acclevelset_id;
             parameters[1].Value = model.accdoor_no_exp;
             parameters[2].Value = model.accdoor_device_id;
-            if (DbHelperOleDb.ExecuteSql(strSql.ToString(), parameters) <= 0)
-            {
-                return 0;
-            }
-            object obj = DbHelperOleDb.GetSingle("select max(id) from acc_levelset_door_group");
-            return obj == null ? 0 : Convert.ToInt32(obj);
+            return DbHelperOleDb.Insert(strSql.ToString(), "acc_levelset_door_group", "id", parameters);
         }
     }
 }

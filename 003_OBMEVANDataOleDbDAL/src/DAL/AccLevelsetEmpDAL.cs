@@ -24,12 +24,7 @@ namespace OBMEVAN.Data.OleDbDAL.DAL
                     new OleDbParameter("@employee_id", OleDbType.Integer, 4)};
             parameters[0].Value = model.acclevelset_id;
             parameters[1].Value = model.employee_id;
-            if (DbHelperOleDb.ExecuteSql(strSql.ToString(), parameters) <= 0)
-            {
-                return 0;
-            }
-            object obj = DbHelperOleDb.GetSingle("select max(id) from acc_levelset_emp");
-            return obj == null ? 0 : Convert.ToInt32(obj);
+            return DbHelperOleDb.Insert(strSql.ToString(), "acc_levelset_emp", "id", parameters);
         }
     }
 }

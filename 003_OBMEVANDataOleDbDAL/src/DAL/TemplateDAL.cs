@@ -62,12 +62,7 @@ namespace OBMEVAN.Data.OleDbDAL.DAL
             strSql.Append("USERID,FingerID,Valid,Flag,Template3,Template4)");
             strSql.Append(" values (");
             strSql.Append("@USERID,@FingerID,@Valid,@Flag,@Template3,@Template4)");
-            if (DbHelperOleDb.ExecuteSql(strSql.ToString(), GetParameters(model)) <= 0)
-            {
-                return 0;
-            }
-            object obj = DbHelperOleDb.GetSingle("select max(TEMPLATEID) from template");
-            return obj == null ? 0 : Convert.ToInt32(obj);
+            return DbHelperOleDb.Insert(strSql.ToString(), "template", "TEMPLATEID", GetParameters(model));
         }
 
         /// <summary>

@@ -87,12 +87,7 @@ namespace OBMEVAN.Data.OleDbDAL.DAL
             strSql.Append("Badgenumber,name,cardno,acc_startdate,acc_enddate,AccGroup,password,privilege,TimeZones,DefaultDeptId,Gender)");
             strSql.Append(" values (");
             strSql.Append("@Badgenumber,@name,@cardno,@acc_startdate,@acc_enddate,@AccGroup,@password,@privilege,@TimeZones,@DefaultDeptId,@Gender)");
-            if (DbHelperOleDb.ExecuteSql(strSql.ToString(), GetParameters(model)) <= 0)
-            {
-                return 0;
-            }
-            object obj = DbHelperOleDb.GetSingle("select max(USERID) from USERINFO");
-            return obj == null ? 0 : Convert.ToInt32(obj);
+            return DbHelperOleDb.Insert(strSql.ToString(), "USERINFO", "USERID", GetParameters(model));
         }
 
         /// <summary>

@@ -39,6 +39,20 @@ namespace OBMEVAN.Data.DBUtility
                 return command.ExecuteNonQuery();
         }
 
+        /// <summary>
+        /// Runs an insert and answers the new row's id, the largest idColumn of table (0 when
+        /// nothing was added).
+        /// </summary>
+        internal static int Insert(string sql, string table, string idColumn, params OleDbParameter[] parameters)
+        {
+            if (ExecuteSql(sql, parameters) <= 0)
+            {
+                return 0;
+            }
+            object id = GetSingle("select max(" + idColumn + ") from " + table);
+            return id == null ? 0 : Convert.ToInt32(id);
+        }
+
         /// <summary>The first column of the first row, or null when there is no row or it is empty.</summary>
         internal static object GetSingle(string sql, params OleDbParameter[] parameters)
         {
