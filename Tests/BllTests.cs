@@ -19,24 +19,8 @@ namespace OBMEVAN.Tests
     /// The business layer as the window calls it, on a temporary database: factory, DAL and SQL.
     /// </summary>
     [Collection("Database")]
-    public class BllTests : IClassFixture<BllTests.TempDatabase>
+    public class BllTests : IClassFixture<TempDatabase>
     {
-        public sealed class TempDatabase : IDisposable
-        {
-            public readonly string ConnectionString;
-            readonly string file = Path.Combine(Path.GetTempPath(), "obmevan-bll-" + Guid.NewGuid().ToString("N") + ".mdb");
-
-            public TempDatabase()
-            {
-                ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + file;
-            }
-
-            public void Dispose()
-            {
-                File.Delete(file);
-            }
-        }
-
         readonly TempDatabase db;
 
         public BllTests(TempDatabase db)

@@ -21,15 +21,10 @@ namespace OBMEVAN.Tests
         static readonly DateTime AnnStart = new DateTime(2024, 1, 1, 8, 0, 0);
         static readonly DateTime AnnEnd = new DateTime(2024, 12, 31, 18, 0, 0);
 
-        public sealed class SeededDatabase : IDisposable
+        public sealed class SeededDatabase : TempDatabase
         {
-            public readonly string ConnectionString;
-            readonly string file = Path.Combine(Path.GetTempPath(), "obmevan-" + Guid.NewGuid().ToString("N") + ".mdb");
-
             public SeededDatabase()
             {
-                ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + file;
-                DbHelperOleDb.connectionString = ConnectionString;
                 string user = "insert into USERINFO (USERID, Badgenumber, name, cardno, acc_startdate, acc_enddate, AccGroup, password, privilege, TimeZones) values (?,?,?,?,?,?,?,?,?,?)";
                 Exec(user, 1, "101", "Ann", "5001", AnnStart, AnnEnd, 1, "pw1", 0, "1");
                 Exec(user, 2, "102", "O'Brien", "5002", DBNull.Value, DBNull.Value, 2, "", 14, "1");
@@ -48,11 +43,6 @@ namespace OBMEVAN.Tests
                 Exec(door, 1, 1, 10);
                 Exec(door, 1, 2, 20);
                 Exec(door, 2, 4, 20);
-            }
-
-            public void Dispose()
-            {
-                File.Delete(file);
             }
         }
 

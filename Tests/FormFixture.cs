@@ -19,13 +19,33 @@ using OleDbType = oledb::System.Data.OleDb.OleDbType;
 namespace OBMEVAN.Tests
 {
     /// <summary>
+    /// A temporary database file, made the current one (DbHelperOleDb's connection string is
+    /// static, so the tests run one at a time); the OLE DB stand-in creates it at first use.
+    /// </summary>
+    public class TempDatabase : IDisposable
+    {
+        public readonly string ConnectionString;
+        readonly string file = Path.Combine(Path.GetTempPath(), "obmevan-" + Guid.NewGuid().ToString("N") + ".mdb");
+
+        public TempDatabase()
+        {
+            ConnectionString = DbHelperOleDb.connectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + file;
+        }
+
+        public void Dispose()
+        {
+            File.Delete(file);
+        }
+    }
+
+    /// <summary>
     /// The window as the program starts it, on a temporary database and a temporary folder in
     /// REMOVABLE_DRIVES. Message boxes are answered from a timer and their texts kept.
     /// </summary>
     public sealed class FormFixture : IDisposable
     {
         public readonly string Drive = Path.Combine(Path.GetTempPath(), "obmevan-udisk-" + Guid.NewGuid().ToString("N"));
-        readonly string database = Path.Combine(Path.GetTempPath(), "obmevan-form-" + Guid.NewGuid().ToString("N") + ".mdb");
+        readonly TempDatabase database = new TempDatabase();
         public ACCESSManagement Form;
         public readonly List<string> Messages = new List<string>();
         public DialogResult Answer = DialogResult.Yes;
@@ -35,7 +55,7 @@ namespace OBMEVAN.Tests
             Directory.CreateDirectory(Drive);
             Environment.SetEnvironmentVariable("REMOVABLE_DRIVES", Drive);
             MainForm._ia = new MainForm();
-            MainForm.ConnectionString = DbHelperOleDb.connectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + database;
+            MainForm.ConnectionString = database.ConnectionString;
             MainForm.dataBaseType = "OleDb";
         }
 
@@ -176,7 +196,7 @@ namespace OBMEVAN.Tests
                 Form.Dispose();
             Environment.SetEnvironmentVariable("REMOVABLE_DRIVES", null);
             Directory.Delete(Drive, true);
-            File.Delete(database);
+            database.Dispose();
         }
     }
 }
