@@ -239,29 +239,9 @@ namespace OBMEVAN.Tests
         };
 
         [Fact]
-        public void UDiskBll_ZEMSDK_WritesTheUFiles()
+        public void UDiskBll_EverySdkType_WritesTheDatFiles()
         {
-            DirectoryInfo dir = TempDir();
-            try
-            {
-                UDiskBll bll = new UDiskBll(SDKType.ZEMSDK_1_In_3);
-                Machines machine = new Machines { UDataTableDescription = "user=1,UID=i4,CardNo=i4,Pin=s,Password=s,Name=s,Privilege=i4\r\n" };
-                Assert.True(bll.InitializeFiles(dir, machine));
-                Assert.True(File.Exists(Path.Combine(dir.FullName, "tabledesc.u")));
-
-                Assert.Equal(1, bll.ExportUserInfo(ExportUsers, dir, machine));
-                Assert.Equal("UID=5\tCardNo=77\tPin=1005\tPassword=1\tName=Ann\tPrivilege=0\t", File.ReadAllText(Path.Combine(dir.FullName, "user.u")));
-            }
-            finally
-            {
-                dir.Delete(true);
-            }
-        }
-
-        [Fact]
-        public void UDiskBll_StandaloneAndStandAlone_WriteTheDatFiles()
-        {
-            foreach (SDKType type in new[] { SDKType.StandaloneSDK, SDKType.StandAlone })
+            foreach (SDKType type in new[] { SDKType.ZEMSDK_1_In_3, SDKType.StandaloneSDK, SDKType.StandAlone })
             {
                 DirectoryInfo dir = TempDir();
                 try

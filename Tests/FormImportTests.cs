@@ -83,7 +83,8 @@ namespace OBMEVAN.Tests
         /// <summary>
         /// Machine 1: 1001 Ann (fingers 0 and 6, two faces in face.u, twelve in ssrface7.u) and
         /// 1002 Bob, a holiday 2026-05-01..03; machine 3: 1005 Cy; machine 4 with no users; a folder
-        /// 2 without tabledesc.u; a 9.0 template.dat at the root with a finger of user id 1.
+        /// 2 without tabledesc.u; at the root, as the window's .DAT export writes them (user id =
+        /// badge), user.dat with 1001 Ann and 1007 Dee, Dee's 9.0 finger 2 and a face of Ann.
         /// </summary>
         void WriteUDisk()
         {
@@ -96,23 +97,31 @@ namespace OBMEVAN.Tests
             Device(3, User(3, "1005", "Cy", "55"));
             Device(4);
             File.Copy(Path.Combine(one.FullName, "user.u"), Path.Combine(Directory.CreateDirectory(Path.Combine(f.Drive, "2_udata")).FullName, "user.u"));
-            new StdUDiskDal().ExportFingerPrint(new List<Template> { new Template { USERID = 1, FINGERID = 2, Valid = 1, TEMPLATE3 = new byte[] { 1, 2, 3, 4, 5, 6, 7 } } },
-                new DirectoryInfo(f.Drive), new Machines { FpVersion = 9 });
+            StdUDiskDal std = new StdUDiskDal();
+            DirectoryInfo root = new DirectoryInfo(f.Drive);
+            Machines fp9 = new Machines { FpVersion = 9 };
+            std.ExportUserInfo(new List<UserInfo> { User(1001, "1001", "Ann", "123456"), User(1007, "1007", "Dee", "") }, root, fp9);
+            std.ExportFingerPrint(new List<Template> { new Template { USERID = 1007, FINGERID = 2, Valid = 1, TEMPLATE3 = new byte[] { 1, 2, 3, 4, 5, 6, 7 } } }, root, fp9);
+            std.ExportFaceTemplate(new List<FaceTemp> { new FaceTemp { UserId = 1001, FaceType = 1, Template = new byte[] { 5 } } }, root, fp9);
         }
 
         [Fact]
         public void ReadUDisk_ListsTheUsersOfEachFolderAndOfTheDatFilesWithTheirCounts()
         {
             WriteUDisk();
+            string[] columns = { "PIN", "PIN2", "Name", "CardNo", "SuperAuthorize", "FaceCount", "DivceNume", "gCDeviceType", "FileType" };
+            f.Click("btnX1");
+            string[] first = Rows(f.Get<DataTable>("dataSoures"), columns);
+            // The first read leaves no file open, so a second one lists the same rows.
             f.Click("btnX1");
 
             DataTable review = f.Get<DataTable>("dataSoures");
             Assert.Same(review, f.Get<GridControl>("grd_view").DataSource);
-            // The files have no PIN2, so the PIN stands in; .DAT rows carry the device's user id as PIN,
-            // the 9.0 templates of template.dat and the ssrface7.u faces in twelves.
+            Assert.Equal(first, Rows(review, columns));
+            // The .u files have no PIN2, so the PIN stands in, and the ssrface7.u faces count in twelves;
+            // the .DAT rows are the users of user.dat, with the 9.0 fingers of template.dat.
             Assert.Equal(new[] { "1001 1001 Ann 123456 2 2 1 10.0 .U", "1002 1002 Bob  0 0 1  .U", "1005 1005 Cy 55  0 3  .U",
-                "1 1001 Ann 123456 1 1  9.0 .DAT", "2 1002 Bob  0 0  9.0 .DAT", "3 1005 Cy 55 0 0  9.0 .DAT" },
-                Rows(review, "PIN", "PIN2", "Name", "CardNo", "SuperAuthorize", "FaceCount", "DivceNume", "gCDeviceType", "FileType"));
+                "1001 1001 Ann 123456 0 0  9.0 .DAT", "1007 1007 Dee  1 0  9.0 .DAT" }, first);
             Assert.Contains("请先到设备下载表描述(2)", Infos);
             // "No data" only for machine 4, whose user.u is empty.
             Assert.Single(Infos, "没有数据导入");
@@ -126,14 +135,14 @@ namespace OBMEVAN.Tests
             WriteUDisk();
             f.Run("btnX1_Click");
             foreach (DataRow row in f.Get<DataTable>("dataSoures").Rows)
-                row["Check"] = new[] { "1001 1 .U", "1005 3 .U" }.Contains(row["PIN2"] + " " + row["DivceNume"] + " " + row["FileType"]);
+                row["Check"] = new[] { "1001 1 .U", "1005 3 .U", "1007  .DAT" }.Contains(row["PIN2"] + " " + row["DivceNume"] + " " + row["FileType"]);
             f.Click("btnX3");
 
-            Assert.Equal(new[] { "1001 Ann 123456 14 0 ", "1002 Li Si  14 0 ", "1003 王五 7788 0 0 ", "1005 Cy 55 0 1 M" },
+            Assert.Equal(new[] { "1001 Ann 123456 14 0 ", "1002 Li Si  14 0 ", "1003 王五 7788 0 0 ", "1005 Cy 55 0 1 M", "1007 Dee  0 1 M" },
                 Db("select * from USERINFO order by USERID", "Badgenumber", "name", "cardno", "privilege", "DefaultDeptId", "Gender"));
-            // Finger 0 of 1001 keeps its 9.0 template; 1002's finger is left alone.
+            // Finger 0 of 1001 keeps its 9.0 template; 1002's finger is left alone; the .DAT user 1007 gets its 9.0 finger.
             Assert.Equal(new[] { "1 0 " + Convert.ToBase64String(FormFixture.Fingerprint(0, false)) + " AQI=", "2 6 " + Convert.ToBase64String(FormFixture.Fingerprint(6, false))
-                + " " + Convert.ToBase64String(FormFixture.Fingerprint(6, true)), "1 6  Aw==" }, Db("select * from template order by TEMPLATEID", "USERID", "FingerID", "Template3", "Template4"));
+                + " " + Convert.ToBase64String(FormFixture.Fingerprint(6, true)), "1 6  Aw==", "5 2 AQIDBAUGBw== " }, Db("select * from template order by TEMPLATEID", "USERID", "FingerID", "Template3", "Template4"));
             // The type-1 holiday takes the drive's days, keeping its name.
             Assert.Equal(new[] { "National Day 1 2026-05-01 2026-05-03 0", "New Year 2 2025-01-01 2025-01-01 0" },
                 Db("select holiday_name, holiday_type, date(start_date) s, date(end_date) e, loop_by_year from acc_holidays order by id", "holiday_name", "holiday_type", "s", "e", "loop_by_year"));

@@ -1,7 +1,7 @@
 namespace OBMEVAN.Data.Model
 {
     /// <summary>
-    /// U盘数据格式: ZEMSDK_1_In_3 the .u files, StandaloneSDK (also called StandAlone) the .dat files.
+    /// U盘数据格式: the SDK a U disk was written for. UDiskBll reads and writes the .dat files for each of them.
     /// </summary>
     public enum SDKType
     {

@@ -5,9 +5,18 @@ namespace OBMEVAN.Data.Model
     /// </summary>
     public class FaceTemp
     {
+        private string pin = "";
+
         public int UserId { get; set; }
         public int FaceId { get; set; }
-        public string Pin { get; set; }
+        /// <summary>
+        /// Never null: a reader that sets no pin leaves empty text.
+        /// </summary>
+        public string Pin
+        {
+            get { return pin; }
+            set { pin = value ?? ""; }
+        }
         public int Valid { get; set; }
         public int Size { get; set; }
         public int Reserve { get; set; }

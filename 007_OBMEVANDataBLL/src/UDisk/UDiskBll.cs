@@ -8,7 +8,8 @@ using OBMEVAN.MachinesManager.UDisk;
 namespace OBMEVAN.Data.BLL.UDisk
 {
     /// <summary>
-    /// U盘数据: the .u files (ZEMSDK_1_In_3) or the .dat files (StandaloneSDK, also StandAlone).
+    /// U盘数据: the .dat files, the rows the window files as .DAT (ZEMSDK_1_In_3, StandaloneSDK, also StandAlone).
+    /// The window reads the .u files itself.
     /// </summary>
     public class UDiskBll
     {
@@ -19,8 +20,6 @@ namespace OBMEVAN.Data.BLL.UDisk
             switch (sdkType)
             {
                 case SDKType.ZEMSDK_1_In_3:
-                    dal = new PullUDiskDal();
-                    break;
                 case SDKType.StandaloneSDK:
                     dal = new StdUDiskDal();
                     break;
