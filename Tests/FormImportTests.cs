@@ -180,12 +180,24 @@ namespace OBMEVAN.Tests
         [Fact]
         public void UpdateHolidayAndTimezone_WriteOneHolidayAndTheZonesOtherThanTheFirstStoredOne()
         {
+            string holidaysSql = "select h.*, date(start_date) s, date(end_date) e from acc_holidays h";
             DbHelperOleDb.ExecuteSql("delete from acc_holidays");
             Assert.Equal(1, f.Form.updateHoliday(Table("holidayTable", new object[] { "20260101", "3", "1" }, new object[] { "20260102", "3", "1" }, new object[] { "20260301", "2", "0" })));
             // Only the first type is written, as type 1, named by its first day; the loop is the last row's.
             Assert.Equal(new[] { "2026/01/01 1 2026-01-01 2026-01-02 0" },
-                Db("select h.*, date(start_date) s, date(end_date) e from acc_holidays h", "holiday_name", "holiday_type", "s", "e", "loop_by_year"));
+                Db(holidaysSql, "holiday_name", "holiday_type", "s", "e", "loop_by_year"));
             Assert.Equal(0, f.Form.updateHoliday(Table("holidayTable")));
+
+            // An export with no holidays writes an empty holiday line, which reads back as a 0 holiday.
+            DbHelperOleDb.ExecuteSql("delete from acc_holidays");
+            f.Get<Hashtable>("hashlist").Add("holiday", "holiday=3,Holiday=i4,HolidayType=i4,Loop=i4");
+            string file = Path.Combine(f.Drive, "holiday.u");
+            Assert.Equal(1, f.Form.holidayToU(file));
+            DataTable read = Table("holidayTable");
+            f.Form.GetUData(file, read, "holiday");
+            Assert.Equal(1, f.Form.updateHoliday(read));
+            Assert.Equal(new[] { "2012/01/01 1 2012-01-01 2012-01-01 0" },
+                Db(holidaysSql, "holiday_name", "holiday_type", "s", "e", "loop_by_year"));
 
             DataTable zones = f.Get<DataTable>("m_TimezoneTable").Clone();
             foreach (int id in new[] { 1, 2 })

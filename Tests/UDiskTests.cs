@@ -115,8 +115,8 @@ namespace OBMEVAN.Tests
             UserInfo a = back[0], b = back[1];
             Assert.Equal(new object[] { 5, "1005", "Ann", "123456", "pw", 2, new DateTime(2026, 1, 2), new DateTime(2026, 12, 31), 14 },
                          new object[] { a.UserId, a.BadgeNumber, a.Name, a.CardNo, a.PassWord, a.AccGroup, a.AccStartDate, a.AccEndDate, a.Privilege });
-            // A card "0" means no card; no dates mean no limits.
-            Assert.Equal(new object[] { 6, "1006", "", null, null, null }, new object[] { b.UserId, b.BadgeNumber, b.CardNo, b.AccGroup, b.AccStartDate, b.AccEndDate });
+            // A card "0" means no card; no group reads back as 0 (a number in the file); no dates mean no limits.
+            Assert.Equal(new object[] { 6, "1006", "", 0, null, null }, new object[] { b.UserId, b.BadgeNumber, b.CardNo, b.AccGroup, b.AccStartDate, b.AccEndDate });
         }
 
         [Fact]

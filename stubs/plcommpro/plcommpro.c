@@ -12,11 +12,13 @@
  *                         by "\r\n". Returns the bytes written.
  *   BufferToProtocolData  that file -> in place: a line of described field names joined by
  *                         ',', then one line a row of values joined by ','; every line ends in
- *                         "\r\n", the rest of the first `length` bytes is zeroed. Returns rows.
+ *                         "\r\n", the rest of the first `length` bytes is zeroed. An empty or
+ *                         missing value of a field whose type token begins with 'i' (a number
+ *                         in the device's files) reads back as 0. Returns rows.
  *   Connect, Disconnect, SetDeviceData, GetDeviceData, GetDeviceDataCount, DeleteDeviceData:
  *                         a stand-in device on the loopback address that keeps its tables in
  *                         memory per connection handle (lost on Disconnect).
- * A table description is "table=N,Field=type,Field=type,..."; the type tokens are not read.
+ * A table description is "table=N,Field=type,Field=type,..."; only the decoder reads the types.
  * Field and table names match without regard to case. Not thread-safe.
  *
  * Error returns:
@@ -163,12 +165,14 @@ static const span *row_value(const row *r, span name)
     return NULL;
 }
 
-/* Field names of a description: the items after the first, each the text before its '='. */
-static int parse_desc(const char *desc, span **names)
+/* Field names of a description: the items after the first, each the text before its '='.
+ * With ints, (*ints)[i] tells whether field i's type token begins with 'i' (a number). */
+static int parse_desc(const char *desc, span **names, char **ints)
 {
     span rest = cstr(desc), item;
     int n = 0, cap = 0, first = 1;
     *names = NULL;
+    if (ints) *ints = NULL;
     while (next_piece(&rest, ',', &item)) {
         if (first) { first = 0; continue; }
         const char *eq = memchr(item.p, '=', item.n);
@@ -178,8 +182,19 @@ static int parse_desc(const char *desc, span **names)
         if (n == cap) {
             cap = cap ? cap * 2 : 16;
             span *p = realloc(*names, sizeof(span) * (size_t)cap);
-            if (!p) { free(*names); *names = NULL; return ERR_MEMORY; }
-            *names = p;
+            char *q = ints ? realloc(*ints, (size_t)cap) : NULL;
+            if (p) *names = p;
+            if (q) *ints = q;
+            if (!p || (ints && !q)) {
+                free(*names); *names = NULL;
+                if (ints) { free(*ints); *ints = NULL; }
+                return ERR_MEMORY;
+            }
+        }
+        if (ints) {
+            span type = { eq ? eq + 1 : item.p, eq ? item.n - (size_t)(eq - item.p) - 1 : 0 };
+            type = trim(type);
+            (*ints)[n] = type.n && lower((unsigned char)type.p[0]) == 'i';
         }
         (*names)[n++] = name;
     }
@@ -196,7 +211,7 @@ API int ProtocolDataToBuffer(char *Buffer, const char *Datas, const char *ProStr
     int nf, rows = 0;
     (void)TableName;
     if (!Buffer) return ERR_ARG;
-    nf = parse_desc(ProStruct, &names);
+    nf = parse_desc(ProStruct, &names, NULL);
     if (nf < 0) return nf;
     if (nf == 0) return ERR_DESC;
     while (next_line(&rest, &line)) {
@@ -227,14 +242,14 @@ API int BufferToProtocolData(const char *ProStruct, char *Buffer, int Datalen)
 {
     span *names;
     sbuf out = { 0 };
-    char *in;
+    char *in, *ints;
     int nf, rows = 0, err = 0;
     if (!Buffer || Datalen < 0) return ERR_ARG;
-    nf = parse_desc(ProStruct, &names);
+    nf = parse_desc(ProStruct, &names, &ints);
     if (nf < 0) return nf;
-    if (nf == 0) return ERR_DESC;
+    if (nf == 0) { free(ints); return ERR_DESC; }
     in = malloc((size_t)Datalen + 1);
-    if (!in) { free(names); return ERR_MEMORY; }
+    if (!in) { free(names); free(ints); return ERR_MEMORY; }
     memcpy(in, Buffer, (size_t)Datalen);
     {
         span rest = { in, (size_t)Datalen }, line;
@@ -256,7 +271,8 @@ API int BufferToProtocolData(const char *ProStruct, char *Buffer, int Datalen)
             for (int i = 0; i < nf && !err; i++) {
                 const span *v = row_value(&r, names[i]);
                 if (i) sb_add(&out, ",", 1);
-                if (v) sb_add(&out, v->p, v->n);
+                if (v && v->n) sb_add(&out, v->p, v->n);
+                else if (ints[i]) sb_add(&out, "0", 1);
             }
             sb_add(&out, "\r\n", 2);
             rows++;
@@ -264,6 +280,7 @@ API int BufferToProtocolData(const char *ProStruct, char *Buffer, int Datalen)
         }
     }
     free(names);
+    free(ints);
     if (!err && out.oom) err = ERR_MEMORY;
     if (!err && out.n > 2 * (size_t)Datalen) {
         if (rows) err = ERR_SPACE;
