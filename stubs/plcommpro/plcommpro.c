@@ -165,38 +165,31 @@ static const span *row_value(const row *r, span name)
     return NULL;
 }
 
-/* Field names of a description: the items after the first, each the text before its '='.
- * With ints, (*ints)[i] tells whether field i's type token begins with 'i' (a number). */
-static int parse_desc(const char *desc, span **names, char **ints)
+/* A described field: its name, and whether its type token begins with 'i' (a number). */
+typedef struct { span name; int number; } dfield;
+
+/* Fields of a description: the items after the first, each named by the text before its '='. */
+static int parse_desc(const char *desc, dfield **fields)
 {
     span rest = cstr(desc), item;
     int n = 0, cap = 0, first = 1;
-    *names = NULL;
-    if (ints) *ints = NULL;
+    *fields = NULL;
     while (next_piece(&rest, ',', &item)) {
         if (first) { first = 0; continue; }
         const char *eq = memchr(item.p, '=', item.n);
         span name = { item.p, eq ? (size_t)(eq - item.p) : item.n };
+        span type = { eq ? eq + 1 : item.p, eq ? item.n - name.n - 1 : 0 };
         name = trim(name);
+        type = trim(type);
         if (name.n == 0) continue;
         if (n == cap) {
             cap = cap ? cap * 2 : 16;
-            span *p = realloc(*names, sizeof(span) * (size_t)cap);
-            char *q = ints ? realloc(*ints, (size_t)cap) : NULL;
-            if (p) *names = p;
-            if (q) *ints = q;
-            if (!p || (ints && !q)) {
-                free(*names); *names = NULL;
-                if (ints) { free(*ints); *ints = NULL; }
-                return ERR_MEMORY;
-            }
+            dfield *p = realloc(*fields, sizeof(dfield) * (size_t)cap);
+            if (!p) { free(*fields); *fields = NULL; return ERR_MEMORY; }
+            *fields = p;
         }
-        if (ints) {
-            span type = { eq ? eq + 1 : item.p, eq ? item.n - (size_t)(eq - item.p) - 1 : 0 };
-            type = trim(type);
-            (*ints)[n] = type.n && lower((unsigned char)type.p[0]) == 'i';
-        }
-        (*names)[n++] = name;
+        (*fields)[n].name = name;
+        (*fields)[n++].number = type.n && lower((unsigned char)type.p[0]) == 'i';
     }
     return n;
 }
@@ -205,13 +198,13 @@ static int parse_desc(const char *desc, span **names, char **ints)
 
 API int ProtocolDataToBuffer(char *Buffer, const char *Datas, const char *ProStruct, const char *TableName)
 {
-    span *names;
+    dfield *names;
     span rest = cstr(Datas), line;
     sbuf out = { 0 };
     int nf, rows = 0;
     (void)TableName;
     if (!Buffer) return ERR_ARG;
-    nf = parse_desc(ProStruct, &names, NULL);
+    nf = parse_desc(ProStruct, &names);
     if (nf < 0) return nf;
     if (nf == 0) return ERR_DESC;
     while (next_line(&rest, &line)) {
@@ -221,8 +214,8 @@ API int ProtocolDataToBuffer(char *Buffer, const char *Datas, const char *ProStr
         if (n == 0) continue;
         if (rows++) sb_add(&out, "\r\n", 2);
         for (int i = 0; i < nf; i++) {
-            const span *v = row_value(&r, names[i]);
-            sb_add(&out, names[i].p, names[i].n);
+            const span *v = row_value(&r, names[i].name);
+            sb_add(&out, names[i].name.p, names[i].name.n);
             sb_add(&out, "=", 1);
             if (v) sb_add(&out, v->p, v->n);
             sb_add(&out, "\t", 1);
@@ -240,22 +233,22 @@ API int ProtocolDataToBuffer(char *Buffer, const char *Datas, const char *ProStr
  * row to tell, left out). */
 API int BufferToProtocolData(const char *ProStruct, char *Buffer, int Datalen)
 {
-    span *names;
+    dfield *names;
     sbuf out = { 0 };
-    char *in, *ints;
+    char *in;
     int nf, rows = 0, err = 0;
     if (!Buffer || Datalen < 0) return ERR_ARG;
-    nf = parse_desc(ProStruct, &names, &ints);
+    nf = parse_desc(ProStruct, &names);
     if (nf < 0) return nf;
-    if (nf == 0) { free(ints); return ERR_DESC; }
+    if (nf == 0) return ERR_DESC;
     in = malloc((size_t)Datalen + 1);
-    if (!in) { free(names); free(ints); return ERR_MEMORY; }
+    if (!in) { free(names); return ERR_MEMORY; }
     memcpy(in, Buffer, (size_t)Datalen);
     {
         span rest = { in, (size_t)Datalen }, line;
         for (int i = 0; i < nf; i++) {
             if (i) sb_add(&out, ",", 1);
-            sb_add(&out, names[i].p, names[i].n);
+            sb_add(&out, names[i].name.p, names[i].name.n);
         }
         sb_add(&out, "\r\n", 2);
         while (!err && next_line(&rest, &line)) {
@@ -265,14 +258,14 @@ API int BufferToProtocolData(const char *ProStruct, char *Buffer, int Datalen)
             if (n == 0) continue;
             for (int j = 0; j < r.n && !err; j++) {
                 int known = 0;
-                for (int i = 0; i < nf && !known; i++) known = span_ieq(r.f[j].name, names[i]);
+                for (int i = 0; i < nf && !known; i++) known = span_ieq(r.f[j].name, names[i].name);
                 if (!known) err = ERR_FIELD;
             }
             for (int i = 0; i < nf && !err; i++) {
-                const span *v = row_value(&r, names[i]);
+                const span *v = row_value(&r, names[i].name);
                 if (i) sb_add(&out, ",", 1);
                 if (v && v->n) sb_add(&out, v->p, v->n);
-                else if (ints[i]) sb_add(&out, "0", 1);
+                else if (names[i].number) sb_add(&out, "0", 1);
             }
             sb_add(&out, "\r\n", 2);
             rows++;
@@ -280,7 +273,6 @@ API int BufferToProtocolData(const char *ProStruct, char *Buffer, int Datalen)
         }
     }
     free(names);
-    free(ints);
     if (!err && out.oom) err = ERR_MEMORY;
     if (!err && out.n > 2 * (size_t)Datalen) {
         if (rows) err = ERR_SPACE;
