@@ -34,7 +34,7 @@ namespace UDiskDecodeData
     public struct TLog
     {
         public int UserID; //用户号 
-        private DateTime CheckTime; //考勤时间 
+        public DateTime CheckTime; //考勤时间 
         public byte State; //考勤状态 
     }
 
@@ -87,7 +87,7 @@ namespace UDiskDecodeData
         public int smstype;
         public char Id;
         public char ValidMinutes;
-        private DateTime StartTime;
+        public DateTime StartTime;
         public string Content;
     };
     public struct TusrSmsStru
