@@ -230,7 +230,7 @@ namespace OBMEVAN.Tests
             var users = new List<UserInfo>
             {
                 new UserInfo { UserId = 5, BadgeNumber = "1005", Name = "Ann", PassWord = "12", CardNo = "123456", Privilege = 14, AccGroup = 3 },
-                new UserInfo { UserId = 6, BadgeNumber = tft ? "" : "0", Name = "Bob", CardNo = "" },
+                new UserInfo { UserId = 6, BadgeNumber = "", Name = "Bob", CardNo = "" },
             };
             Assert.Equal(2, std.ExportUserInfo(users, root, m));
 
@@ -369,6 +369,10 @@ namespace OBMEVAN.Tests
             Assert.Equal(-17, RemovableDiskDataManager.ImportUData(Path.Combine(drive, "none.u"), TableDesc, out dt, null));
             Write(dev, "user.u", "");
             Assert.Equal(0, RemovableDiskDataManager.ImportUData(Path.Combine(dev.FullName, "user.u"), TableDesc, out dt, null));
+            // The zeros after the decoded text are no row, even of a one-field table.
+            Write(dev, "user.u", "Pin=7\t");
+            Assert.Equal(1, RemovableDiskDataManager.ImportUData(Path.Combine(dev.FullName, "user.u"), "user=1,Pin=s", out dt, null));
+            Assert.Equal(new[] { "7" }, dt.Rows.Cast<DataRow>().Select(r => r[0].ToString()));
         }
 
         // ---- InOutFunDal on the stand-in device, and DataConvert ----
@@ -393,6 +397,8 @@ namespace OBMEVAN.Tests
                 Assert.Equal(0, dal.Delete(Fun("1")));
                 // Entries without an Index are left out of the batch's filter.
                 Assert.Equal(0, dal.Delete(new List<ObjInOutFun> { Fun("2"), new ObjInOutFun(), Fun("3") }));
+                // A batch with no Index at all deletes nothing.
+                Assert.Equal(-999, dal.Delete(new List<ObjInOutFun> { new ObjInOutFun() }));
                 Assert.Equal("4", dal.GetList("", "", ref ret).Single().Index);
                 Assert.Equal(0, dal.Delete());
                 Assert.Equal(0, dal.GetAllCount());

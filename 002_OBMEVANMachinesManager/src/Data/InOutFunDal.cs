@@ -175,12 +175,16 @@ namespace OBMEVAN.MachinesManager.Data
                 for (int i = 0; i < list.Count; i++)
                 {
                     model = list[i];
-                    // Entries without an Index are skipped. If every entry lacks one, an empty
-                    // filter is sent.
+                    // Entries without an Index are skipped. If every entry lacks one, nothing is
+                    // sent, since an empty filter would delete every rule.
                     if (!string.IsNullOrEmpty(model.Index))
                     {
                         sb.Append("Index=" + model.Index + "\r\n");
                     }
+                }
+                if (sb.Length == 0)
+                {
+                    return m_errorNo;
                 }
                 try
                 {

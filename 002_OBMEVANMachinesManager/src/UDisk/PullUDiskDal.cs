@@ -40,10 +40,10 @@ namespace OBMEVAN.MachinesManager.UDisk
                     return false;
                 }
                 fileInDir = new FileInfo(dir.FullName + @"\tabledesc.u");
-                StreamWriter writer = new StreamWriter(new FileStream(fileInDir.FullName, FileMode.Create, FileAccess.Write));
-                writer.Write(Machine.UDataTableDescription);
-                writer.Close();
-                writer = null;
+                using (StreamWriter writer = new StreamWriter(new FileStream(fileInDir.FullName, FileMode.Create, FileAccess.Write)))
+                {
+                    writer.Write(Machine.UDataTableDescription);
+                }
             }
             // options.u is written only if it is not already there. It describes the target
             // machine, and its user and finger counts start at 0.
@@ -51,10 +51,10 @@ namespace OBMEVAN.MachinesManager.UDisk
             if (info3 == null)
             {
                 info3 = new FileInfo(dir.FullName + @"\options.u");
-                StreamWriter writer3 = new StreamWriter(new FileStream(info3.FullName, FileMode.Create, FileAccess.Write));
-                writer3.Write(string.Format("MachineType={0}\r\nDeviceID={1}\r\nDeviceName={2}\r\nSN={3}\r\nFirmVer={4}\r\nUserCnt={5}\r\nFingerCnt={6}", new object[] { Machine.device_type, Machine.MachineNumber, Machine.MachineAlias, Machine.sn, Machine.FirmwareVersion, 0, 0 }));
-                writer3.Close();
-                writer3 = null;
+                using (StreamWriter writer3 = new StreamWriter(new FileStream(info3.FullName, FileMode.Create, FileAccess.Write)))
+                {
+                    writer3.Write(string.Format("MachineType={0}\r\nDeviceID={1}\r\nDeviceName={2}\r\nSN={3}\r\nFirmVer={4}\r\nUserCnt={5}\r\nFingerCnt={6}", new object[] { Machine.device_type, Machine.MachineNumber, Machine.MachineAlias, Machine.sn, Machine.FirmwareVersion, 0, 0 }));
+                }
             }
             // FileMode.Create truncates each listed table file to zero length. Any data left on
             // the drive from an earlier export is wiped before new rows are written.

@@ -196,15 +196,15 @@ namespace OBMEVAN.MachinesManager.UDisk
                 return dic;
             }
             //初始化读取流
-            fileStream = new FileStream(fileinfo.FullName, FileMode.Open);
-            streamReader = new StreamReader(fileStream);
-            TableDescContent = streamReader.ReadToEnd();
-            // Keys are the lower-cased table names, for example "user", that GetData and
-            // ExportData look up.
-            dic = ConstructTableDescDic(TableDescContent);
+            using (fileStream = new FileStream(fileinfo.FullName, FileMode.Open, FileAccess.Read))
+            using (streamReader = new StreamReader(fileStream))
+            {
+                TableDescContent = streamReader.ReadToEnd();
+                // Keys are the lower-cased table names, for example "user", that GetData and
+                // ExportData look up.
+                dic = ConstructTableDescDic(TableDescContent);
+            }
             //关闭释放资源
-            streamReader.Close();
-            fileStream.Close();
             streamReader = null;
             fileStream = null;
             return dic;
@@ -263,7 +263,7 @@ namespace OBMEVAN.MachinesManager.UDisk
                 fileinfo = GetFileInDir(OptionsDescFileName, folderList[i]);
                 if (fileinfo != null)
                 {
-                    fileStream = new FileStream(fileinfo.FullName, FileMode.Open);
+                    fileStream = new FileStream(fileinfo.FullName, FileMode.Open, FileAccess.Read);
                     streamReader = new StreamReader(fileStream);
                     SoptionsFileContent = streamReader.ReadToEnd();
 
@@ -334,9 +334,9 @@ namespace OBMEVAN.MachinesManager.UDisk
             {
                 DataEncode = System.Text.Encoding.Default;
             }
-            // The whole buffer is decoded, trailing zero bytes included. Splitting below keeps any
-            // such zeros inside the last row.
-            string FileContent = DataEncode.GetString(fileBuffer);
+            // The whole buffer is decoded and the zero bytes after the text are cut off, so they
+            // never reach the last row.
+            string FileContent = DataEncode.GetString(fileBuffer).TrimEnd('\0');
 
             if (string.IsNullOrEmpty(FileContent))
             {
@@ -415,7 +415,7 @@ namespace OBMEVAN.MachinesManager.UDisk
                 return "";
             }
             //初始化读取流
-            fileStream = new FileStream(fileinfo.FullName, FileMode.Open);
+            fileStream = new FileStream(fileinfo.FullName, FileMode.Open, FileAccess.Read);
             streamReader = new StreamReader(fileStream);
             TableDescContent = streamReader.ReadToEnd();
             //关闭释放资源
@@ -744,8 +744,9 @@ namespace OBMEVAN.MachinesManager.UDisk
             TransportRow(dtSource, dtTemp);
             ProtocolData = GenerateProtocolData(dtTemp);
             // The buffer is sized by the text's UTF-8 byte count, at least what the text takes once
-            // marshaled (UTF-8 under Mono); this assumes the encoded output is no larger than that.
-            databuffer = new byte[Encoding.UTF8.GetByteCount(ProtocolData)];
+            // marshaled (UTF-8 under Mono), plus one byte so that empty text still has a first
+            // byte; this assumes the encoded output is no larger than that.
+            databuffer = new byte[Encoding.UTF8.GetByteCount(ProtocolData) + 1];
             result=ProtocolDataToBuffer(ref databuffer[0], ProtocolData,FieldDescription,dtTemp.TableName);
             if (result >= 0)
             {

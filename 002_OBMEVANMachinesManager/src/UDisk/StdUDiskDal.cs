@@ -76,11 +76,12 @@ namespace OBMEVAN.MachinesManager.UDisk
                 string FullFile = dir.FullName + (dir.FullName.EndsWith("\\") ? "" : "\\") + "user.dat";
                 if(System.IO.File.Exists(FullFile))
                 {
-                    FileStream fs = new FileStream(FullFile, FileMode.Open, FileAccess.Read);
-                    byte[] tmpBuf = new byte[fs.Length];
-                    fs.Read(tmpBuf, 0, tmpBuf.Length);
-                    fs.Close();
-                    fs = null;
+                    byte[] tmpBuf;
+                    using (FileStream fs = new FileStream(FullFile, FileMode.Open, FileAccess.Read))
+                    {
+                        tmpBuf = new byte[fs.Length];
+                        fs.Read(tmpBuf, 0, tmpBuf.Length);
+                    }
                     //解析
                     if (IsTFT)
                     {
@@ -168,10 +169,11 @@ namespace OBMEVAN.MachinesManager.UDisk
 
                 if (System.IO.File.Exists(FullFile))
                 {
-                    fs = new FileStream(FullFile, FileMode.Open, FileAccess.Read);
-                    tmpBuf = new byte[fs.Length];
-                    fs.Read(tmpBuf, 0, tmpBuf.Length);
-                    fs.Close();
+                    using (fs = new FileStream(FullFile, FileMode.Open, FileAccess.Read))
+                    {
+                        tmpBuf = new byte[fs.Length];
+                        fs.Read(tmpBuf, 0, tmpBuf.Length);
+                    }
                     fs = null;
                     //解析.fp10数据，长度不一样要作处理
 
@@ -281,11 +283,12 @@ namespace OBMEVAN.MachinesManager.UDisk
                 string FullFile = dir.FullName + (dir.FullName.EndsWith("\\") ? "" : "\\") + "ssrface.dat";
                 if (System.IO.File.Exists(FullFile))
                 {
-                    FileStream fs = new FileStream(FullFile, FileMode.Open, FileAccess.Read);
-                    byte[] tmpBuf = new byte[fs.Length];
-                    fs.Read(tmpBuf, 0, tmpBuf.Length);
-                    fs.Close();
-                    fs = null;
+                    byte[] tmpBuf;
+                    using (FileStream fs = new FileStream(FullFile, FileMode.Open, FileAccess.Read))
+                    {
+                        tmpBuf = new byte[fs.Length];
+                        fs.Read(tmpBuf, 0, tmpBuf.Length);
+                    }
                     //解析
                     List<StdUDiskModel.FaceTemp> lst = StructureHelper.Bytes2StructList<StdUDiskModel.FaceTemp>(tmpBuf);
                     FaceTemp model = null;
@@ -451,8 +454,10 @@ namespace OBMEVAN.MachinesManager.UDisk
                     ut.Password = item.PassWord;
                     ut.PIN = (ushort)item.UserId;
                     // The BW layout needs a numeric badge. A badge that is empty or non-numeric
-                    // makes uint.Parse throw and aborts the export.
-                    ut.PIN2 = uint.Parse(item.BadgeNumber);
+                    // is written as 0, which the import reads back as the PIN.
+                    uint pin2;
+                    uint.TryParse(item.BadgeNumber, out pin2);
+                    ut.PIN2 = pin2;
                     ut.Privilege = (byte)item.Privilege;
                     // A value of 0 or 1 means the user's time zone is valid. 1 is always written.
                     ut.TimeZones = 1;   //0或1表示有效
@@ -610,10 +615,10 @@ namespace OBMEVAN.MachinesManager.UDisk
         {
             // FileMode.Create truncates any existing file. An empty list therefore still leaves a
             // zero-length file.
-            FileStream fs = new FileStream(FullFileName, FileMode.Create, FileAccess.Write);
-            fs.Write(data, 0, data.Length);
-            fs.Close();
-            fs = null;
+            using (FileStream fs = new FileStream(FullFileName, FileMode.Create, FileAccess.Write))
+            {
+                fs.Write(data, 0, data.Length);
+            }
         }
     }
 }
