@@ -88,8 +88,12 @@ namespace OBMEVAN.Tests
         public void ExportU_Fp9WritesOnlyThe90Machine_AndReportsTheOneWithoutDescription()
         {
             f.Get<RadioButton>("rdbFP9").Checked = true;
+            // A second-type machine with no door in an access level is not exported.
+            FormFixture.Exec("insert into Machines (ID, MachineNumber, device_type, utabledesc, FpVersion) values (?,?,?,?,?)",
+                4, 8, (int)DeviceTypeName.ACCESS_2D, Encoding.Default.GetBytes(FormFixture.TableDescription(false)), 9);
             Export("1001", "1002");
 
+            Assert.False(Directory.Exists(Path.Combine(f.Drive, "8_udata")));
             Assert.Empty(Folder("5_udata"));
             Assert.Empty(Folder("7_udata"));
             Assert.Contains("template.u", Folder("6_udata"));
@@ -112,13 +116,20 @@ namespace OBMEVAN.Tests
             f.Click("buttonX2");
             Assert.Equal(new[] { "没有数据导出(5)" }, Infos);
 
+            // A file where machine 6's folder goes: the error is shown and the wait window closed.
+            Directory.Delete(Path.Combine(f.Drive, "6_udata"), true);
+            File.WriteAllText(Path.Combine(f.Drive, "6_udata"), "");
+            f.Click("buttonX2");
+            Assert.False(f.Get<WaitForm>("m_wait").Visible);
+
             DbHelperOleDb.ExecuteSql("delete from Machines");
             f.Click("buttonX2");
             Environment.SetEnvironmentVariable("REMOVABLE_DRIVES", null);
             f.Click("buttonX2");
-            Assert.Equal(2, f.Messages.Count);
-            Assert.Contains("所选的用户，未进行权限分配，请先给用户分配权限", f.Messages[0]);
-            Assert.Contains("找不到U盘设备", f.Messages[1]);
+            Assert.Equal(3, f.Messages.Count);
+            Assert.Contains("6_udata", f.Messages[0]);
+            Assert.Contains("所选的用户，未进行权限分配，请先给用户分配权限", f.Messages[1]);
+            Assert.Contains("找不到U盘设备", f.Messages[2]);
         }
 
         [Fact]

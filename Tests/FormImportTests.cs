@@ -127,6 +127,17 @@ namespace OBMEVAN.Tests
             Assert.Single(Infos, "没有数据导入");
             Assert.True(f.Get<Control>("btnX3").Enabled);
             Assert.Empty(f.Messages);
+
+            // In a user.dat whose internal ids differ from the badges, fingerprints count by badge.
+            DirectoryInfo root = new DirectoryInfo(f.Drive);
+            Machines fp9 = new Machines { FpVersion = 9 };
+            StdUDiskDal std = new StdUDiskDal();
+            std.ExportUserInfo(new List<UserInfo> { User(7, "1001", "Ann", ""), User(1001, "1007", "Dee", "") }, root, fp9);
+            std.ExportFingerPrint(new List<Template> { new Template { USERID = 7, FINGERID = 2, Valid = 1, TEMPLATE3 = new byte[] { 1, 2, 3, 4, 5, 6, 7 } } }, root, fp9);
+            f.Click("btnX1");
+            Assert.Equal(new[] { "7 1001 Ann  1 0  9.0 .DAT", "1001 1007 Dee  0 0  9.0 .DAT" },
+                Rows(f.Get<DataTable>("dataSoures"), columns).Where(r => r.EndsWith(".DAT")));
+            Assert.Empty(f.Messages);
         }
 
         [Fact]
@@ -143,8 +154,8 @@ namespace OBMEVAN.Tests
             // Finger 0 of 1001 keeps its 9.0 template; 1002's finger is left alone; the .DAT user 1007 gets its 9.0 finger.
             Assert.Equal(new[] { "1 0 " + Convert.ToBase64String(FormFixture.Fingerprint(0, false)) + " AQI=", "2 6 " + Convert.ToBase64String(FormFixture.Fingerprint(6, false))
                 + " " + Convert.ToBase64String(FormFixture.Fingerprint(6, true)), "1 6  Aw==", "5 2 AQIDBAUGBw== " }, Db("select * from template order by TEMPLATEID", "USERID", "FingerID", "Template3", "Template4"));
-            // The type-1 holiday takes the drive's days, keeping its name.
-            Assert.Equal(new[] { "National Day 1 2026-05-01 2026-05-03 0", "New Year 2 2025-01-01 2025-01-01 0" },
+            // The drive's type-2 holiday takes the place of the stored type-2 one, keeping its name.
+            Assert.Equal(new[] { "National Day 1 2024-10-01 2024-10-03 1", "New Year 2 2026-05-01 2026-05-03 0" },
                 Db("select holiday_name, holiday_type, date(start_date) s, date(end_date) e, loop_by_year from acc_holidays order by id", "holiday_name", "holiday_type", "s", "e", "loop_by_year"));
             Assert.All(new[] { "用户保存完成", "指纹保存完成", "节假日保存完成" }, i => Assert.Contains(i, Infos));
 
@@ -178,13 +189,13 @@ namespace OBMEVAN.Tests
         }
 
         [Fact]
-        public void UpdateHolidayAndTimezone_WriteOneHolidayAndTheZonesOtherThanTheFirstStoredOne()
+        public void UpdateHolidayAndTimezone_WriteOneHolidayATypeAndTheZonesOtherThanTheFirstStoredOne()
         {
             string holidaysSql = "select h.*, date(start_date) s, date(end_date) e from acc_holidays h";
             DbHelperOleDb.ExecuteSql("delete from acc_holidays");
             Assert.Equal(1, f.Form.updateHoliday(Table("holidayTable", new object[] { "20260101", "3", "1" }, new object[] { "20260102", "3", "1" }, new object[] { "20260301", "2", "0" })));
-            // Only the first type is written, as type 1, named by its first day; the loop is the last row's.
-            Assert.Equal(new[] { "2026/01/01 1 2026-01-01 2026-01-02 0" },
+            // One holiday a type, of that type, named by its first day, with the loop of its own rows.
+            Assert.Equal(new[] { "2026/01/01 3 2026-01-01 2026-01-02 1", "2026/03/01 2 2026-03-01 2026-03-01 0" },
                 Db(holidaysSql, "holiday_name", "holiday_type", "s", "e", "loop_by_year"));
             Assert.Equal(0, f.Form.updateHoliday(Table("holidayTable")));
 
@@ -196,7 +207,7 @@ namespace OBMEVAN.Tests
             DataTable read = Table("holidayTable");
             f.Form.GetUData(file, read, "holiday");
             Assert.Equal(1, f.Form.updateHoliday(read));
-            Assert.Equal(new[] { "2012/01/01 1 2012-01-01 2012-01-01 0" },
+            Assert.Equal(new[] { "2012/01/01 0 2012-01-01 2012-01-01 0" },
                 Db(holidaysSql, "holiday_name", "holiday_type", "s", "e", "loop_by_year"));
 
             DataTable zones = f.Get<DataTable>("m_TimezoneTable").Clone();
@@ -210,11 +221,11 @@ namespace OBMEVAN.Tests
             }
             string zonesSql = "select z.*, time(monday_start1) s, time(monday_end1) e from acc_timeseg z order by id";
             Assert.Equal(1, f.Form.updateTimezone(zones));
-            // Zone 1, the first stored one, is left alone; the others are named after it.
-            Assert.Equal(new[] { "1 Office 08:00:00 12:00:00", "2 1 09:00:00 17:30:00" }, Db(zonesSql, "id", "timeseg_name", "s", "e"));
+            // Zone 1, the first stored one, is left alone; the others are named after their own id.
+            Assert.Equal(new[] { "1 Office 08:00:00 12:00:00", "2 2 09:00:00 17:30:00" }, Db(zonesSql, "id", "timeseg_name", "s", "e"));
             zones.Rows[1]["MonTime1"] = (1000 << 16) | 1100;
             f.Form.updateTimezone(zones);
-            Assert.Equal("2 1 10:00:00 11:00:00", Db(zonesSql, "id", "timeseg_name", "s", "e")[1]);
+            Assert.Equal("2 2 10:00:00 11:00:00", Db(zonesSql, "id", "timeseg_name", "s", "e")[1]);
 
             DbHelperOleDb.ExecuteSql("delete from acc_timeseg");
             Assert.Equal(1, f.Form.updateTimezone(zones));
@@ -263,11 +274,20 @@ namespace OBMEVAN.Tests
             f.Click("buttonX4");
             Assert.Contains("U-Disk data can not be found", Assert.Single(f.Messages));
 
+            // A table description line without '=' stops the reading with the error shown and the wait window closed.
+            File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(f.Drive, "8_udata")).FullName, "tabledesc.u"), "user");
+            foreach (string button in new[] { "btnX1", "buttonX4" })
+            {
+                f.Click(button);
+                Assert.False(f.Get<WaitForm>("m_wait").Visible);
+            }
+            Assert.All(f.Messages.Skip(1), m => Assert.Contains("ArgumentOutOfRange", m));
+
             Environment.SetEnvironmentVariable("REMOVABLE_DRIVES", null);
             foreach (string button in new[] { "btnX1", "btnX3", "buttonX4" })
                 f.Click(button);
-            Assert.All(f.Messages.Skip(1), m => Assert.Contains("找不到U盘设备", m));
-            Assert.Equal(4, f.Messages.Count);
+            Assert.All(f.Messages.Skip(3), m => Assert.Contains("找不到U盘设备", m));
+            Assert.Equal(6, f.Messages.Count);
         }
 
         [Fact]

@@ -650,7 +650,8 @@ namespace OBMEVAN.Access
                 DataTable table = m_userData.Copy();
                 ImportUser(FpVersion, isTFT, out dicPin_User_Imported,table);
                 // Hashtable.Add throws when the key already exists. A second run before
-                // hashUpadate is cleared therefore ends in the empty catch, and no rows are added.
+                // hashUpadate is cleared therefore ends in the catch, which shows the error, and no
+                // rows are added.
                 hashUpadate.Add("_user", table);
 
                 table = m_Templatetable.Copy();
@@ -676,7 +677,7 @@ namespace OBMEVAN.Access
                     dr["Pin2"] = kv.Value.BadgeNumber;
                     dr["Name"] = kv.Value.Name;
                     dr["CardNo"] = kv.Value.CardNo;
-                    dr["SuperAuthorize"] = dicPin_dicFingerId_FP.ContainsKey(kv.Value.UserId.ToString()) ? dicPin_dicFingerId_FP[kv.Value.UserId.ToString()].Count : 0;
+                    dr["SuperAuthorize"] = dicPin_dicFingerId_FP.ContainsKey(kv.Value.BadgeNumber) ? dicPin_dicFingerId_FP[kv.Value.BadgeNumber].Count : 0;
                     // Each face is stored as 12 records, so the record count divided by 12 gives
                     // the number of faces. For example, 24 records count as 2 faces, and 11
                     // records, by integer division, as 0.
@@ -693,8 +694,10 @@ namespace OBMEVAN.Access
                     ds.Rows.Add(dr);
                 }
             }
-            catch
-            { }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.ToString());
+            }
         }
         #endregion
 
@@ -702,18 +705,23 @@ namespace OBMEVAN.Access
         /// <summary>
         /// Loads struct descriptions from a text file and stores each line in the database. The key
         /// is the text before the first comma, and the whole line becomes the description. A line
-        /// with no comma makes Substring throw. A key that appears twice makes Hashtable.Add throw.
+        /// with no comma, such as a blank one, is skipped. A key that appears twice makes
+        /// Hashtable.Add throw, and the file is closed either way.
         /// </summary>
         public void setStruct(String fileName, string structName)
         {
-            StreamReader sr = new StreamReader(fileName);
             Hashtable structlist = new Hashtable();
             string temp = "";
-            while ((temp = sr.ReadLine()) != null)
+            using (StreamReader sr = new StreamReader(fileName))
             {
-                int index = temp.IndexOf(',');
-                string key = temp.Substring(0, index);
-                structlist.Add(key, temp);
+                while ((temp = sr.ReadLine()) != null)
+                {
+                    int index = temp.IndexOf(',');
+                    if (index < 0)
+                        continue;
+                    string key = temp.Substring(0, index);
+                    structlist.Add(key, temp);
+                }
             }
             if (structlist.Count > 0)
             {

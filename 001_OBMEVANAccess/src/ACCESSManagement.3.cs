@@ -567,10 +567,10 @@ namespace OBMEVAN.Access
                                 modl.holidaytype3_end3 = reEndTime(Convert.ToInt32(m_Timezone.Rows[i]["Hol3Time3"]));
                                 #endregion
 
-                                // Every imported time zone is named after the id of the first
-                                // stored time zone. An imported zone whose id equals that first
-                                // stored id is skipped and never updated.
-                                modl.timeseg_name = dsa.Tables[0].Rows[0]["id"].ToString();
+                                // Every imported time zone is named after its own id. An imported
+                                // zone whose id equals the first stored id is skipped and never
+                                // updated.
+                                modl.timeseg_name = modl.id.ToString();
                                 bool choice = timesegBll.Exists(modl.id);
                                 if (dsa.Tables[0].Rows[0]["id"].ToString() != modl.id.ToString())
                                 {
@@ -591,8 +591,8 @@ namespace OBMEVAN.Access
         }
         /// <summary>
         /// Groups holiday rows by HolidayType and builds one holiday record per type, running from
-        /// the first to the last Holiday date seen for that type. It returns 1 right after the
-        /// first record is saved, so only one type is written per call.
+        /// the first to the last Holiday date seen for that type. It returns 1 once the record of
+        /// every type is saved.
         /// </summary>
         public int updateHoliday(DataTable m_holiday)
         {
@@ -606,6 +606,7 @@ namespace OBMEVAN.Access
                 }
                 if (list.Count > 0)
                 {
+                    int saved = 0;
                     for (int c = 0; c < list.Count; c++)
                     {
 
@@ -626,18 +627,17 @@ namespace OBMEVAN.Access
                                 {
                                     endtime = m_holiday.Rows[m]["Holiday"].ToString();
                                 }
+                                // loop_by_year is the Loop value of the type's last row.
+                                model.loop_by_year = Convert.ToInt32(m_holiday.Rows[m]["Loop"]);
                             }
-                            // This runs for every row, not only rows of the current type, so
-                            // loop_by_year ends up as the Loop value of the last row in the table.
-                            model.loop_by_year = Convert.ToInt32(m_holiday.Rows[m]["Loop"]);
                         }
                         model.holiday_name = getHodidaysTime(str);
-                        model.holiday_type = 1;
+                        model.holiday_type = Convert.ToInt32(list[c]);
                         model.start_date = Convert.ToDateTime(getHodidaysTime(str));
                         model.end_date = Convert.ToDateTime(getHodidaysTime(endtime));
-                        // Every imported holiday is written with type 1. When records of that type
-                        // already exist, the id, name and creator of the last one are copied onto
-                        // the model, and that record is overwritten.
+                        // When records of the holiday's type already exist, the id, name and
+                        // creator of the last one are copied onto the model, and that record is
+                        // overwritten.
                         DataSet ds = holidaysBll.GetList(model.holiday_type.ToString());
                         if (ds != null)
                         {
@@ -652,15 +652,16 @@ namespace OBMEVAN.Access
                                 }
                                 if (holidaysBll.Update(model))
                                 {
-                                    return 1;
+                                    saved++;
                                 }
                             }
                             else if (holidaysBll.Add(model) > 0)
                             {
-                                return 1;
+                                saved++;
                             }
                         }
                     }
+                    return saved == list.Count ? 1 : 0;
                 }
 
             }

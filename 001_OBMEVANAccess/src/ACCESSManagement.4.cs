@@ -231,6 +231,7 @@ namespace OBMEVAN.Access
         {
             // Returns 1 on success, 0 on failure with any partial file removed, and 1000 when no
             // user has a door authorization on dev.
+            FileStream file = null;
             try
             {
                 string structs = "";
@@ -321,7 +322,7 @@ namespace OBMEVAN.Access
                 if (lstAuthorize.Count <= 0)
                     return 1000;
                 // FileMode.Create truncates any existing file at upath.
-                FileStream file = new FileStream(upath, FileMode.Create, FileAccess.Write);
+                file = new FileStream(upath, FileMode.Create, FileAccess.Write);
 
                 try
                 {
@@ -403,7 +404,7 @@ namespace OBMEVAN.Access
                                     string kkk = structarray[j].Substring(0, structarray[j].IndexOf('='));
                                     if (j != structarray.Length - 1)
                                     {
-                                        if (kkk.ToLower() == "sttarttime")
+                                        if (kkk.ToLower() == "starttime")
                                         {
                                             if (m_browdatatable.Rows[row]["StartTime"].ToString() != "0")
                                                 yyy += "StartTime=" + m_browdatatable.Rows[row]["StartTime"] + "\t";
@@ -516,7 +517,12 @@ namespace OBMEVAN.Access
             catch (Exception e)
             {
                 // Any exception, including a failure to open the file, is reported here as a
-                // warning and the method returns 0.
+                // warning, a file already opened is closed and removed, and the method returns 0.
+                if (file != null)
+                {
+                    file.Close();
+                    File.Delete(upath);
+                }
                 SysDialogs.ShowWarningMessage(e.Message);
                 return 0;
             }

@@ -26,6 +26,7 @@ namespace OBMEVAN.Access
             {
                 File.Delete(upath);
             }
+            FileStream fs = null;
             try
             {
                 string tablestruct_fd = "";
@@ -49,7 +50,7 @@ namespace OBMEVAN.Access
                     string ActiveFlagSqlValue = "";
                     // The file is opened only when there is at least one timezone row, so an empty
                     // source leaves no file behind.
-                    FileStream fs = new FileStream(upath, FileMode.Create, FileAccess.Write);
+                    fs = new FileStream(upath, FileMode.Create, FileAccess.Write);
                     DataTable dt = ds_timezone.Tables[0];
                     // The filter used for each timezone row depends on m_Userauthorize. When it
                     // has rows, only timezones referenced by some authorization are written. When
@@ -295,7 +296,9 @@ namespace OBMEVAN.Access
                     }
                     else
                     {
-                        // On a failed conversion the output file is removed and 0 is reported.
+                        // On a failed conversion the output file is closed and removed, and 0 is
+                        // reported.
+                        fs.Close();
                         File.Delete(upath);
                         return 0;
                     }
@@ -305,7 +308,9 @@ namespace OBMEVAN.Access
             catch
             {
                 // Any exception, such as a bad date value or an I/O error, is reported as 0
-                // without a message.
+                // without a message, after the output file is closed.
+                if (fs != null)
+                    fs.Close();
                 return 0;
             }
             // 1 means either the file was written or there was nothing to write.
@@ -397,6 +402,7 @@ namespace OBMEVAN.Access
                             // reports 0.
                             if (listlength <= 0)
                             {
+                                fs.Close();
                                 return 0;
                             }
                             byte[] tbuf = new byte[listlength];
@@ -423,6 +429,7 @@ namespace OBMEVAN.Access
                             listlength = ProtocolDataToBuffer(ref buffer1[0], ActiveFlagSqlValue, tablestruct_fd, tabledesc_fd[1]);
                             if (listlength <= 0)
                             {
+                                fs.Close();
                                 return 0;
                             }
                             byte[] tbuf = new byte[listlength];

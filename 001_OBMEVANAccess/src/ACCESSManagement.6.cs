@@ -148,7 +148,7 @@ namespace OBMEVAN.Access
                                 str1 = tabledesc_fd[5];
                             }
                             // A length of zero or less means nothing was encoded, so the file just
-                            // created is deleted instead of being left empty.
+                            // created is closed and deleted instead of being left empty.
                             len = ProtocolDataToBuffer(ref data[0], t, tbdesc, str1);
                             if (len > 0)
                             {
@@ -158,6 +158,7 @@ namespace OBMEVAN.Access
                             }
                             else
                             {
+                                fs.Close();
                                 File.Delete(upath);
                             }
 
@@ -203,6 +204,7 @@ namespace OBMEVAN.Access
                         }
                         else
                         {
+                            fs2.Close();
                             File.Delete(upath);
                         }
                         fs2.Close();
@@ -240,11 +242,12 @@ namespace OBMEVAN.Access
                     }
                     if (ds.Tables[0].Rows.Count > 0)
                     {
+                        FileStream fs = null;
                         try
                         {
                             string[] desc = tbdesc.Split(',');
                             string t = "";
-                            FileStream fs = new FileStream(upath, FileMode.Create, FileAccess.Write);
+                            fs = new FileStream(upath, FileMode.Create, FileAccess.Write);
                             DataTable dt = ds.Tables[0];
                             for (int i = 0; i < dt.Rows.Count; i++)
                             {
@@ -297,7 +300,12 @@ namespace OBMEVAN.Access
                                 return 0;
                             }
                         }
-                        catch { return 0; }
+                        catch
+                        {
+                            if (fs != null)
+                                fs.Close();
+                            return 0;
+                        }
                     }
                     else
                     {
@@ -344,6 +352,7 @@ namespace OBMEVAN.Access
             if (!File.Exists(upath))
             {
                 FileStream fs = new FileStream(upath, FileMode.Create, FileAccess.Write);
+                fs.Close();
                 return 1;
             }
             return 0;
@@ -360,6 +369,7 @@ namespace OBMEVAN.Access
             if (!File.Exists(upath))
             {
                 FileStream fs = new FileStream(upath, FileMode.Create, FileAccess.Write);
+                fs.Close();
                 return 1;
             }
             return 0;
@@ -376,6 +386,7 @@ namespace OBMEVAN.Access
             if (!File.Exists(upath))
             {
                 FileStream fs = new FileStream(upath, FileMode.Create, FileAccess.Write);
+                fs.Close();
                 return 1;
             }
             return 0;
@@ -509,20 +520,21 @@ namespace OBMEVAN.Access
                     if (File.Exists(path1))
                     {
                         string line = "";
-                        StreamReader sr = new StreamReader(path1);
-                        while ((line = sr.ReadLine()) != null)
+                        using (StreamReader sr = new StreamReader(path1))
                         {
-                            if (!string.IsNullOrEmpty(line))
+                            while ((line = sr.ReadLine()) != null)
                             {
-                                // Each non-empty line is stored whole, keyed by the text before
-                                // its first '='. A line without '=' makes Substring throw, which
-                                // ends the whole import in the catch below.
-                                int need = line.IndexOf('=');
-                                string keyy = line.Substring(0, need);
-                                hashlist.Add(keyy, line);
+                                if (!string.IsNullOrEmpty(line))
+                                {
+                                    // Each non-empty line is stored whole, keyed by the text before
+                                    // its first '='. A line without '=' makes Substring throw, which
+                                    // ends the whole import in the catch below.
+                                    int need = line.IndexOf('=');
+                                    string keyy = line.Substring(0, need);
+                                    hashlist.Add(keyy, line);
+                                }
                             }
                         }
-                        sr.Close();
                     }
 
                     // A device with no table descriptions is skipped, because its data files
@@ -565,8 +577,9 @@ namespace OBMEVAN.Access
                             if (isUserdata > 0)
                             {
                                 // Entries are keyed "serial_kind". btnX3_Click later splits on '_'
-                                // to recover both parts.
-                                hashUpadate.Add(sn + "_user", userTable);
+                                // to recover both parts. A second folder of the same serial
+                                // replaces the first one's table.
+                                hashUpadate[sn + "_user"] = userTable;
                                 m_wait.ShowInfos(ShowMsgInfos.GetInfo("uImportUserFinish", "用户导入完成") + "(" + sn + ")");
                             }
                             else
@@ -579,7 +592,7 @@ namespace OBMEVAN.Access
                             isTemplatedata = GetUData(path, templateTable, "template");
                             if (isTemplatedata > 0)
                             {
-                                hashUpadate.Add(sn + "_template", templateTable);//只加载有效数据
+                                hashUpadate[sn + "_template"] = templateTable;//只加载有效数据
                                 m_wait.ShowInfos(ShowMsgInfos.GetInfo("uImportTemplateFinish", "指纹导入完成") + "(" + sn + ")");
                             }
                             else
@@ -592,7 +605,7 @@ namespace OBMEVAN.Access
                             isTemplatedata = GetUData(path, templateTable, "templatev10");
                             if (isTemplatedata > 0)
                             {
-                                hashUpadate.Add(sn + "_templatev10", templateTable);//只加载有效数据
+                                hashUpadate[sn + "_templatev10"] = templateTable;//只加载有效数据
                                 m_wait.ShowInfos(ShowMsgInfos.GetInfo("uImportTemplateFinish", "指纹导入完成") + "(" + sn + ")");
                             }
                             else
@@ -605,7 +618,7 @@ namespace OBMEVAN.Access
                             isholidaydata = GetUData(path, holidayTablee, "holiday");
                             if (isholidaydata > 0)
                             {
-                                hashUpadate.Add(sn + "_holiday", holidayTablee);
+                                hashUpadate[sn + "_holiday"] = holidayTablee;
                                 m_wait.ShowInfos(ShowMsgInfos.GetInfo("uImportHolidayFinish", "节假日导入完成") + "(" + sn + ")");
                             }
                             else
@@ -619,7 +632,7 @@ namespace OBMEVAN.Access
                             _isFaceData = GetUData(path, FaceTable, "face");
                             if (_isFaceData > 0)
                             {
-                                hashUpadate.Add(sn + "_face", FaceTable);
+                                hashUpadate[sn + "_face"] = FaceTable;
                             }
                         }
                     }
@@ -711,6 +724,7 @@ namespace OBMEVAN.Access
             }
             catch (Exception ex)
             {
+                m_wait.HideEx();
                 MessageBox.Show(ex.ToString());
             }
             // The grid is bound even after a failure, so it shows whatever rows were gathered.
@@ -830,7 +844,7 @@ namespace OBMEVAN.Access
                             }
                             else
                             {
-                                m_wait.ShowInfos(ShowMsgInfos.GetInfo("uDataHolidaySaveFinish", "节假日保存失败"));
+                                m_wait.ShowInfos(ShowMsgInfos.GetInfo("uDataHolidaySaveFaild", "节假日保存失败"));
                             }
                             m_wait.ShowProgress(80);
 

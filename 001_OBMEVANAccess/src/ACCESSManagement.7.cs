@@ -386,238 +386,249 @@ namespace OBMEVAN.Access
             }
 
             m_wait.ShowEx();
-
-            int result;
-            string Str_TDesc;
-
-            //返回打开的文件的流
-            FileStream fs;
-            if (this.comBoxFileType.Text == ".U")
+            try
             {
-                string Str_tabledescfile = "tabledesc.u";
-                string Str_optionfile = "options.u";
-                string Str_userfile = "user.u";
-                string Str_templatefile = "templatev10.u";
-                string Str_timezonefile = "timezone.u";
-                string Str_userauthorizefile = "userauthorize.u";
-                string Str_holidayfile = "holiday.u";
 
-                //2014-12-24新加功能
-                string Str_firstcardfile = "firstcard.u";
-                string Str_inoutfuncfile = "inoutfun.u";
-                string Str_multicardfile = "multimcard.u";
-                MachinesBll bll = new MachinesBll(MainForm.ConnectionString);
-                //从设备管理中获取设备数据。and 是权限控制的的设备列表。包括了这些数据。
-                List<Machines> list = bll.GetModelList("id in(select distinct  accdoor_device_id from acc_levelset_door_group order by accdoor_device_id) and device_type = " 
-                    + (int)DeviceTypeName.ACCESS 
-                    + " or device_type ="
-                    +(int)DeviceTypeName.ACCESS_2D
-                    +" or device_type ="
-                    +(int)DeviceTypeName.ParkingArea);//门禁设备本身就是权限可以管理的设备
-                if (list == null || list.Count == 0)
+                int result;
+                string Str_TDesc;
+
+                //返回打开的文件的流
+                FileStream fs;
+                if (this.comBoxFileType.Text == ".U")
                 {
-                    m_wait.HideEx();
-                    SysDialogs.ShowErrorMessage(ShowMsgInfos.GetInfo("SNoneAuthorityUdisk", "所选的用户，未进行权限分配，请先给用户分配权限"));
-                    return;
-                }
-                else
-                {
-                    for (int index = 0; index < list.Count; index++)
+                    string Str_tabledescfile = "tabledesc.u";
+                    string Str_optionfile = "options.u";
+                    string Str_userfile = "user.u";
+                    string Str_templatefile = "templatev10.u";
+                    string Str_timezonefile = "timezone.u";
+                    string Str_userauthorizefile = "userauthorize.u";
+                    string Str_holidayfile = "holiday.u";
+
+                    //2014-12-24新加功能
+                    string Str_firstcardfile = "firstcard.u";
+                    string Str_inoutfuncfile = "inoutfun.u";
+                    string Str_multicardfile = "multimcard.u";
+                    MachinesBll bll = new MachinesBll(MainForm.ConnectionString);
+                    //从设备管理中获取设备数据。and 是权限控制的的设备列表。包括了这些数据。
+                    List<Machines> list = bll.GetModelList("id in(select distinct  accdoor_device_id from acc_levelset_door_group order by accdoor_device_id) and (device_type = " 
+                        + (int)DeviceTypeName.ACCESS 
+                        + " or device_type ="
+                        +(int)DeviceTypeName.ACCESS_2D
+                        +" or device_type ="
+                        +(int)DeviceTypeName.ParkingArea + ")");//门禁设备本身就是权限可以管理的设备
+                    if (list == null || list.Count == 0)
                     {
-                        #region 设备基本数据
-
-                        int machinetype = list[index].device_type;
-
-                        int deviceid = list[index].MachineNumber;
-
-                        string sn = list[index].device_name;
-
-                        string serialnum = list[index].sn;
-
-                        string Str_firmver = list[index].FirmwareVersion;
-
-                        #endregion //设备基本数据
-                        string Str_filename = drive + deviceid.ToString() + "_udata";
-
-                        //在U盘上创建导出的目录
-                        Directory.CreateDirectory(Str_filename);
-
-                        DirectoryInfo info = new DirectoryInfo(Str_filename);
-                        info.Create();
-
-                        Str_filename += "\\";
-
-                        hashlist.Clear();
-                        #region 开始导出
-                         string[] tabledesc = System.Text.Encoding.Default.GetString(list[index].utabledesc).Split('\n');
-                        foreach (string desc in tabledesc)
+                        m_wait.HideEx();
+                        SysDialogs.ShowErrorMessage(ShowMsgInfos.GetInfo("SNoneAuthorityUdisk", "所选的用户，未进行权限分配，请先给用户分配权限"));
+                        return;
+                    }
+                    else
+                    {
+                        for (int index = 0; index < list.Count; index++)
                         {
-                            if (desc != "" && desc != null)
+                            #region 设备基本数据
+
+                            int machinetype = list[index].device_type;
+
+                            int deviceid = list[index].MachineNumber;
+
+                            string sn = list[index].device_name;
+
+                            string serialnum = list[index].sn;
+
+                            string Str_firmver = list[index].FirmwareVersion;
+
+                            #endregion //设备基本数据
+                            string Str_filename = drive + deviceid.ToString() + "_udata";
+
+                            //在U盘上创建导出的目录
+                            Directory.CreateDirectory(Str_filename);
+
+                            DirectoryInfo info = new DirectoryInfo(Str_filename);
+                            info.Create();
+
+                            Str_filename += "\\";
+
+                            hashlist.Clear();
+                            isFp10 = false;
+                            #region 开始导出
+                             string[] tabledesc = System.Text.Encoding.Default.GetString(list[index].utabledesc).Split('\n');
+                            foreach (string desc in tabledesc)
                             {
-                                int i = desc.IndexOf('=');
-                                string key = desc.Substring(0, i);
-                                this.hashlist.Add(key, desc);
-                                if (key == tabledesc_fd[5])
+                                if (desc != "" && desc != null)
                                 {
-                                    isFp10 = true;
-                                    Str_templatefile = "templatev10.u";
-                                }
-                                else if (key == tabledesc_fd[6])
-                                {
-                                    isFp10 = false;
-                                    Str_templatefile = "template.u";
-                                }
-                            }
-                        }
-
-                        if (isFp10 == rdbFP10.Checked)
-                        {
-                            /*把表描述写入文件*/
-
-                            if (this.hashlist.Count == 0)
-                            {
-                                m_wait.ShowInfos(ShowMsgInfos.GetInfo("SPleaseDownloadTableDescribes", "请先到设备下载表描述") + "(" + deviceid + ")");
-                                continue;
-                            }
-
-                            fs = new FileStream(Str_filename + Str_tabledescfile, FileMode.Create);
-                            fs.Write(list[index].utabledesc, 0, list[index].utabledesc.Length);
-                            fs.Flush();
-                            fs.Close();
-                            fs = null;
-
-                            //options
-                            Str_TDesc = "MachineType=" + machinetype + "\r\n DeviceID=" + deviceid
-                                        + "\r\n DeviceName=" + sn + "\r\n SN=" + serialnum
-                                        + "\r\n FirmVer=" + Str_firmver;
-                            //把数据写入option文件
-                            optionToU(Str_filename + Str_optionfile, Str_TDesc);
-
-                            if (this.hashlist.Count > 0)
-                            {
-
-                                //user 
-                                if (this.m_browdatatable.Rows.Count > 0)
-                                {
-
-                                    m_wait.ShowProgress(index * 100 / list.Count);
-                                    result = userToU(Str_filename + Str_userfile, list[index], this.isFp10);
-
-                                    if (result > 0)
+                                    int i = desc.IndexOf('=');
+                                    string key = desc.Substring(0, i);
+                                    this.hashlist.Add(key, desc);
+                                    if (key == tabledesc_fd[5])
                                     {
-                                        if (result == 1000)
+                                        isFp10 = true;
+                                        Str_templatefile = "templatev10.u";
+                                    }
+                                    else if (key == tabledesc_fd[6])
+                                    {
+                                        isFp10 = false;
+                                        Str_templatefile = "template.u";
+                                    }
+                                }
+                            }
+
+                            if (isFp10 == rdbFP10.Checked)
+                            {
+                                /*把表描述写入文件*/
+
+                                if (this.hashlist.Count == 0)
+                                {
+                                    m_wait.ShowInfos(ShowMsgInfos.GetInfo("SPleaseDownloadTableDescribes", "请先到设备下载表描述") + "(" + deviceid + ")");
+                                    continue;
+                                }
+
+                                using (fs = new FileStream(Str_filename + Str_tabledescfile, FileMode.Create))
+                                {
+                                    fs.Write(list[index].utabledesc, 0, list[index].utabledesc.Length);
+                                    fs.Flush();
+                                }
+                                fs = null;
+
+                                //options
+                                Str_TDesc = "MachineType=" + machinetype + "\r\n DeviceID=" + deviceid
+                                            + "\r\n DeviceName=" + sn + "\r\n SN=" + serialnum
+                                            + "\r\n FirmVer=" + Str_firmver;
+                                //把数据写入option文件
+                                optionToU(Str_filename + Str_optionfile, Str_TDesc);
+
+                                if (this.hashlist.Count > 0)
+                                {
+
+                                    //user 
+                                    if (this.m_browdatatable.Rows.Count > 0)
+                                    {
+
+                                        m_wait.ShowProgress(index * 100 / list.Count);
+                                        result = userToU(Str_filename + Str_userfile, list[index], this.isFp10);
+
+                                        if (result > 0)
                                         {
-                                            m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportUserFailed", "用户导出失败") + "(" + deviceid + ")");
+                                            if (result == 1000)
+                                            {
+                                                m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportUserFailed", "用户导出失败") + "(" + deviceid + ")");
+                                            }
+                                            else
+                                            {
+                                                m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportUserFinish", "用户导出完成"));
+
+                                                result = userauthorizeToU(Str_filename + Str_userauthorizefile);
+                                                if (result > 0)
+                                                {
+                                                    m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportUserAuthorFinish", "用户权限导出完成"));
+                                                }
+                                                else
+                                                {
+                                                    m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportUserAuthorFailed", "用户权限导出失败"));
+                                                }
+
+                                                result = templateToU(Str_filename + Str_templatefile, this.isFp10);
+                                                if (result > 0)
+                                                {
+                                                    m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportUserTemplateFinish", "用户指纹数据导出完成"));
+                                                }
+                                                else
+                                                {
+                                                    m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportUserTemplateFailed", "用户指纹数据导出失败"));
+                                                }
+
+                                                result = timezoneToU(Str_filename + Str_timezonefile);
+                                                if (result > 0)
+                                                {
+                                                    m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportTimezoneFinish", "时间段导出完成"));
+                                                }
+                                                else
+                                                {
+                                                    m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportTimezoneFailed", "时间段导出失败"));
+                                                }
+
+                                                result = holidayToU(Str_filename + Str_holidayfile);
+                                                if (result > 0)
+                                                {
+                                                    m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportHolidaysFinish", "节假日导完成"));
+                                                }
+                                                else
+                                                {
+                                                    m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportHolidaysFailed", "节假日导出失败"));
+                                                }
+
+                                                //2014-12-24新加功能 首卡常开
+                                                firstcardToU(Str_filename + Str_firstcardfile);
+                                                //2014-12-24新加功能 多重卡
+                                                multimcardToU(Str_filename + Str_multicardfile);
+                                                //2014-12-24新加功能 火警开、关门时设置
+                                                inoutfunToU(Str_filename + Str_inoutfuncfile);
+                                            
+                                            
+                                            }
                                         }
                                         else
                                         {
-                                            m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportUserFinish", "用户导出完成"));
-
-                                            result = userauthorizeToU(Str_filename + Str_userauthorizefile);
-                                            if (result > 0)
-                                            {
-                                                m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportUserAuthorFinish", "用户权限导出完成"));
-                                            }
-                                            else
-                                            {
-                                                m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportUserAuthorFailed", "用户权限导出失败"));
-                                            }
-
-                                            result = templateToU(Str_filename + Str_templatefile, this.isFp10);
-                                            if (result > 0)
-                                            {
-                                                m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportUserTemplateFinish", "用户指纹数据导出完成"));
-                                            }
-                                            else
-                                            {
-                                                m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportUserTemplateFailed", "用户指纹数据导出失败"));
-                                            }
-
-                                            result = timezoneToU(Str_filename + Str_timezonefile);
-                                            if (result > 0)
-                                            {
-                                                m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportTimezoneFinish", "时间段导出完成"));
-                                            }
-                                            else
-                                            {
-                                                m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportTimezoneFailed", "时间段导出失败"));
-                                            }
-
-                                            result = holidayToU(Str_filename + Str_holidayfile);
-                                            if (result > 0)
-                                            {
-                                                m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportHolidaysFinish", "节假日导完成"));
-                                            }
-                                            else
-                                            {
-                                                m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportHolidaysFailed", "节假日导出失败"));
-                                            }
-
-                                            //2014-12-24新加功能 首卡常开
-                                            firstcardToU(Str_filename + Str_firstcardfile);
-                                            //2014-12-24新加功能 多重卡
-                                            multimcardToU(Str_filename + Str_multicardfile);
-                                            //2014-12-24新加功能 火警开、关门时设置
-                                            inoutfunToU(Str_filename + Str_inoutfuncfile);
-                                            
-                                            
+                                            m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportUserFailed", "用户导出失败"));
                                         }
                                     }
                                     else
                                     {
-                                        m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportUserFailed", "用户导出失败"));
+                                        m_wait.ShowInfos(ShowMsgInfos.GetInfo("NoData", "没有数据导出") + "(" + deviceid + ")");
                                     }
+
                                 }
                                 else
                                 {
-                                    m_wait.ShowInfos(ShowMsgInfos.GetInfo("NoData", "没有数据导出") + "(" + deviceid + ")");
+                                    m_wait.ShowInfos(ShowMsgInfos.GetInfo("SPleaseDownloadTableDescribes", "请先到设备下载表描述") + "(" + deviceid + ")");
                                 }
+                            }
+                            #endregion
 
-                            }
-                            else
-                            {
-                                m_wait.ShowInfos(ShowMsgInfos.GetInfo("SPleaseDownloadTableDescribes", "请先到设备下载表描述") + "(" + deviceid + ")");
-                            }
                         }
-                        #endregion
-
                     }
-                }
-            }
-            else
-            {
-                //没有选择U格式
-
-                //user
-                result = userToDat(drive);
-
-                if (result > 0)
-                {
-
-                    m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportUserFinish", "用户导出完成"));
-
-                    m_wait.ShowProgress((50));
-
-                    //template
-                    result = templateToDat(drive);
-                    if (result > 0)
-                    {
-                        m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportUserTemplateFinish", "用户指纹数据导出完成"));
-                    }
-                    else
-                    {
-                        m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportUserTemplateFailed", "用户指纹数据导出失败"));
-                    }
-
                 }
                 else
                 {
-                    m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportUserFailed", "用户导出失败"));
-                }
-            }
+                    //没有选择U格式
 
-            m_wait.ShowProgress(100);
-            m_wait.HideEx();
+                    //user
+                    result = userToDat(drive);
+
+                    if (result > 0)
+                    {
+
+                        m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportUserFinish", "用户导出完成"));
+
+                        m_wait.ShowProgress((50));
+
+                        //template
+                        result = templateToDat(drive);
+                        if (result > 0)
+                        {
+                            m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportUserTemplateFinish", "用户指纹数据导出完成"));
+                        }
+                        else
+                        {
+                            m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportUserTemplateFailed", "用户指纹数据导出失败"));
+                        }
+
+                    }
+                    else
+                    {
+                        m_wait.ShowInfos(ShowMsgInfos.GetInfo("SUdataExportUserFailed", "用户导出失败"));
+                    }
+                }
+
+                m_wait.ShowProgress(100);
+                m_wait.HideEx();
+            }
+            catch (Exception ex)
+            {
+                // A failure such as a read-only or full drive closes the wait window and is shown.
+                m_wait.HideEx();
+                SysDialogs.ShowWarningMessage(ex.Message);
+            }
         }
 
         private void btnX2_Click_1(object sender, EventArgs e)

@@ -131,22 +131,22 @@ namespace OBMEVAN.Access
                     if (File.Exists(filePath))
                     {
 
-                        var sr = new StreamReader(filePath);
                         string tstr = "";
-                        while ((tstr=sr.ReadLine())!= null)
+                        using (var sr = new StreamReader(filePath))
                         {
-                            if (!string.IsNullOrEmpty(tstr))
+                            while ((tstr=sr.ReadLine())!= null)
                             {
-                                // Every non-empty line must contain '='. The key is the text
-                                // before it, and the whole line, key included, is stored as the
-                                // value.
-                                int n = tstr.IndexOf('=');
-                                string key = tstr.Substring(0,n);
-                                hashlist.Add(key,tstr);
+                                if (!string.IsNullOrEmpty(tstr))
+                                {
+                                    // Every non-empty line must contain '='. The key is the text
+                                    // before it, and the whole line, key included, is stored as the
+                                    // value.
+                                    int n = tstr.IndexOf('=');
+                                    string key = tstr.Substring(0,n);
+                                    hashlist.Add(key,tstr);
+                                }
                             }
                         }
-                        
-                        sr.Close();
 
                     }
 
@@ -350,6 +350,7 @@ namespace OBMEVAN.Access
             }
             catch (Exception ex)
             {
+                m_wait.HideEx();
                 MessageBox.Show(ex.ToString());
             }
         }
