@@ -76,12 +76,7 @@ namespace OBMEVAN.MachinesManager.UDisk
                 string FullFile = dir.FullName + (dir.FullName.EndsWith("\\") ? "" : "\\") + "user.dat";
                 if(System.IO.File.Exists(FullFile))
                 {
-                    byte[] tmpBuf;
-                    using (FileStream fs = new FileStream(FullFile, FileMode.Open, FileAccess.Read))
-                    {
-                        tmpBuf = new byte[fs.Length];
-                        fs.Read(tmpBuf, 0, tmpBuf.Length);
-                    }
+                    byte[] tmpBuf = OBMEVAN.Utils.SysFile.ReadFile(FullFile);
                     //解析
                     if (IsTFT)
                     {
@@ -151,7 +146,6 @@ namespace OBMEVAN.MachinesManager.UDisk
             byte[] tmpBuf = null;
             byte[] tmpBuf2 = null;
             byte[] tmpBuf3 = null;
-            FileStream fs = null;
             Template10 tmpTmp10;
             Template tmpTemplate = null;
 
@@ -169,12 +163,7 @@ namespace OBMEVAN.MachinesManager.UDisk
 
                 if (System.IO.File.Exists(FullFile))
                 {
-                    using (fs = new FileStream(FullFile, FileMode.Open, FileAccess.Read))
-                    {
-                        tmpBuf = new byte[fs.Length];
-                        fs.Read(tmpBuf, 0, tmpBuf.Length);
-                    }
-                    fs = null;
+                    tmpBuf = OBMEVAN.Utils.SysFile.ReadFile(FullFile);
                     //解析.fp10数据，长度不一样要作处理
 
                     if (FpVersion == 10)
@@ -283,12 +272,7 @@ namespace OBMEVAN.MachinesManager.UDisk
                 string FullFile = dir.FullName + (dir.FullName.EndsWith("\\") ? "" : "\\") + "ssrface.dat";
                 if (System.IO.File.Exists(FullFile))
                 {
-                    byte[] tmpBuf;
-                    using (FileStream fs = new FileStream(FullFile, FileMode.Open, FileAccess.Read))
-                    {
-                        tmpBuf = new byte[fs.Length];
-                        fs.Read(tmpBuf, 0, tmpBuf.Length);
-                    }
+                    byte[] tmpBuf = OBMEVAN.Utils.SysFile.ReadFile(FullFile);
                     //解析
                     List<StdUDiskModel.FaceTemp> lst = StructureHelper.Bytes2StructList<StdUDiskModel.FaceTemp>(tmpBuf);
                     FaceTemp model = null;
