@@ -4,9 +4,9 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
-out=001_OBMEVANAccess/bin/Debug
+out=OBMEVAN.Access/bin/Debug
 if [ ! -f "$out/OBMEVAN.Access.exe" ]; then
-  dotnet build 001_OBMEVANAccess/OBMEVAN.Access.csproj -nologo -v q
+  dotnet build OBMEVAN.Access/OBMEVAN.Access.csproj -nologo -v q
 fi
 if [ ! -f "$out/libplcommpro.so" ]; then
   gcc -shared -fPIC -O2 -o "$out/libplcommpro.so" stubs/plcommpro/plcommpro.c
