@@ -32,40 +32,38 @@ namespace OBMEVAN.MachinesManager.UDisk
             // tabledesc.u must be in place before GetTableDescDictionary runs, because that list
             // decides which table files are created below. A tabledesc.u already on the drive is
             // kept as it is.
-            FileInfo fileInDir = RemovableDiskDataManager.GetFileInDir("tabledesc.u", dir);
-            if (fileInDir == null)
+            FileInfo tableDescFile = RemovableDiskDataManager.GetFileInDir("tabledesc.u", dir);
+            if (tableDescFile == null)
             {
                 if (string.IsNullOrEmpty(Machine.UDataTableDescription))
                 {
                     return false;
                 }
-                fileInDir = new FileInfo(dir.FullName + @"\tabledesc.u");
-                using (StreamWriter writer = new StreamWriter(new FileStream(fileInDir.FullName, FileMode.Create, FileAccess.Write)))
+                tableDescFile = new FileInfo(dir.FullName + @"\tabledesc.u");
+                using (StreamWriter writer = new StreamWriter(new FileStream(tableDescFile.FullName, FileMode.Create, FileAccess.Write)))
                 {
                     writer.Write(Machine.UDataTableDescription);
                 }
             }
             // options.u is written only if it is not already there. It describes the target
             // machine, and its user and finger counts start at 0.
-            FileInfo info3 = RemovableDiskDataManager.GetFileInDir("options.u", dir);
-            if (info3 == null)
+            FileInfo optionsFile = RemovableDiskDataManager.GetFileInDir("options.u", dir);
+            if (optionsFile == null)
             {
-                info3 = new FileInfo(dir.FullName + @"\options.u");
-                using (StreamWriter writer3 = new StreamWriter(new FileStream(info3.FullName, FileMode.Create, FileAccess.Write)))
+                optionsFile = new FileInfo(dir.FullName + @"\options.u");
+                using (StreamWriter writer = new StreamWriter(new FileStream(optionsFile.FullName, FileMode.Create, FileAccess.Write)))
                 {
-                    writer3.Write(string.Format("MachineType={0}\r\nDeviceID={1}\r\nDeviceName={2}\r\nSN={3}\r\nFirmVer={4}\r\nUserCnt={5}\r\nFingerCnt={6}", new object[] { Machine.device_type, Machine.MachineNumber, Machine.MachineAlias, Machine.sn, Machine.FirmwareVersion, 0, 0 }));
+                    writer.Write(string.Format("MachineType={0}\r\nDeviceID={1}\r\nDeviceName={2}\r\nSN={3}\r\nFirmVer={4}\r\nUserCnt={5}\r\nFingerCnt={6}", new object[] { Machine.device_type, Machine.MachineNumber, Machine.MachineAlias, Machine.sn, Machine.FirmwareVersion, 0, 0 }));
                 }
             }
             // FileMode.Create truncates each listed table file to zero length. Any data left on
             // the drive from an earlier export is wiped before new rows are written.
             Dictionary<string, string> tableDescDictionary = RemovableDiskDataManager.GetTableDescDictionary(dir);
-            foreach (string str in tableDescDictionary.Keys)
+            foreach (string tableName in tableDescDictionary.Keys)
             {
-                FileInfo info4 = new FileInfo(dir.FullName + @"\" + str + ".u");
-                FileStream stream = new FileStream(info4.FullName, FileMode.Create, FileAccess.Write);
+                FileInfo tableFile = new FileInfo(dir.FullName + @"\" + tableName + ".u");
+                FileStream stream = new FileStream(tableFile.FullName, FileMode.Create, FileAccess.Write);
                 stream.Close();
-                stream = null;
-                info4 = null;
             }
             return true;
         }
