@@ -70,7 +70,7 @@ namespace OBMEVAN.MachinesManager.UDisk
 
         public int ImportUserInfo(out List<UserInfo> lstUserInfo, int PinWidth = 9, bool IsTFT = false)
         {
-            int num;
+            int number;
             DataTable table = new DataTable();
             table.Columns.Add("UID", typeof(string));
             table.Columns.Add("CardNo", typeof(string));
@@ -92,32 +92,32 @@ namespace OBMEVAN.MachinesManager.UDisk
                 DataRow row = table.Rows[i];
                 // If UID does not parse, UserId keeps its default value instead of failing the
                 // row.
-                if (int.TryParse(row["UID"].ToString(), out num))
+                if (int.TryParse(row["UID"].ToString(), out number))
                 {
-                    item.UserId = num;
+                    item.UserId = number;
                 }
                 // A card number of "0" on the drive means no card, so it becomes an empty string.
                 item.CardNo = (row["CardNo"].ToString() == "0") ? "" : row["CardNo"].ToString();
                 item.BadgeNumber = row["Pin"].ToString();
                 item.PassWord = row["Password"].ToString();
-                if (int.TryParse(row["Group"].ToString(), out num))
+                if (int.TryParse(row["Group"].ToString(), out number))
                 {
-                    item.AccGroup = new int?(num);
+                    item.AccGroup = number;
                 }
                 // An empty or "0" date leaves the value null, meaning no start limit. Other values
                 // must be in yyyyMMdd form for reTime.
                 if ((row["StartTime"].ToString() != "") && (row["StartTime"].ToString() != "0"))
                 {
-                    item.AccStartDate = new DateTime?(this.reTime(row["StartTime"].ToString()));
+                    item.AccStartDate = this.reTime(row["StartTime"].ToString());
                 }
                 if ((row["EndTime"].ToString() != "") && (row["EndTime"].ToString() != "0"))
                 {
-                    item.AccEndDate = new DateTime?(this.reTime(row["EndTime"].ToString()));
+                    item.AccEndDate = this.reTime(row["EndTime"].ToString());
                 }
                 item.Name = row["Name"].ToString();
-                if (int.TryParse(row["Privilege"].ToString(), out num))
+                if (int.TryParse(row["Privilege"].ToString(), out number))
                 {
-                    item.Privilege = num;
+                    item.Privilege = number;
                 }
                 lstUserInfo.Add(item);
             }
@@ -146,25 +146,25 @@ namespace OBMEVAN.MachinesManager.UDisk
             lstTemplate = new List<Template>();
             for (int i = 0; i < table.Rows.Count; i++)
             {
-                int num2;
-                int num3;
-                int num4;
+                int fingerId;
+                int valid;
+                int userId;
                 Template item = new Template();
                 DataRow row = table.Rows[i];
                 // A row is kept only if UID, FingerID and Valid all parse as integers and the
                 // template text is not empty. Other rows are dropped silently, so the returned
                 // count can be lower than the number of rows in the file.
-                if (((int.TryParse(row["UID"].ToString(), out num4) && int.TryParse(row["FingerID"].ToString(), out num2)) && int.TryParse(row["Valid"].ToString(), out num3)) && !string.IsNullOrEmpty(row["Template"].ToString()))
+                if (((int.TryParse(row["UID"].ToString(), out userId) && int.TryParse(row["FingerID"].ToString(), out fingerId)) && int.TryParse(row["Valid"].ToString(), out valid)) && !string.IsNullOrEmpty(row["Template"].ToString()))
                 {
-                    item.USERID = num4;
+                    item.USERID = userId;
                     item.Pin = row["Pin"].ToString();
                     // Masks off the flag bit that ExportFingerPrint puts in 0x10. For example, 22
                     // & 15 = 6. Only finger numbers 0–15 survive the mask.
-                    item.FINGERID = num2 & 15;
-                    item.Valid = num3;
+                    item.FINGERID = fingerId & 15;
+                    item.Valid = valid;
                     // The file has no separate flag column, so Valid is used as both the validity
                     // value and the flag. This mirrors the export, which writes Flag into Valid.
-                    item.Flag = (short)num3;
+                    item.Flag = (short)valid;
                     item.TEMPLATE4 = Convert.FromBase64String(row["Template"].ToString());
                     lstTemplate.Add(item);
                 }
@@ -174,9 +174,9 @@ namespace OBMEVAN.MachinesManager.UDisk
 
         public int ImportFingerVein(out List<FingerVein> lstFingerVein)
         {
-            int num;
-            int num2;
-            int num3;
+            int duress;
+            int size;
+            int fingerId;
             DataTable table = new DataTable();
             table.Columns.Add("Size", typeof(string));
             table.Columns.Add("PIN2", typeof(string));
@@ -189,14 +189,14 @@ namespace OBMEVAN.MachinesManager.UDisk
             for (int i = 0; i < table.Rows.Count; i++)
             {
                 // Values that fail to parse become 0. Every row is kept, whatever its contents.
-                int.TryParse(table.Rows[i]["Duress"].ToString(), out num);
-                int.TryParse(table.Rows[i]["Size"].ToString(), out num2);
-                int.TryParse(table.Rows[i]["FingerID"].ToString(), out num3);
+                int.TryParse(table.Rows[i]["Duress"].ToString(), out duress);
+                int.TryParse(table.Rows[i]["Size"].ToString(), out size);
+                int.TryParse(table.Rows[i]["FingerID"].ToString(), out fingerId);
                 FingerVein item = new FingerVein();
                 item.Pin = table.Rows[i]["PIN2"].ToString();
-                item.Size = num2;
-                item.FingerID = num3;
-                item.DuressFlag = num;
+                item.Size = size;
+                item.FingerID = fingerId;
+                item.DuressFlag = duress;
                 item.UserCode = table.Rows[i]["UserCode"].ToString();
                 item.Template = Convert.FromBase64String(table.Rows[i]["Fv"].ToString());
                 lstFingerVein.Add(item);
@@ -206,14 +206,14 @@ namespace OBMEVAN.MachinesManager.UDisk
 
         public int ImportFaceTemplate(out List<FaceTemp> lstFaceTemp)
         {
-            int num;
-            int num2;
-            int num3;
-            int num4;
-            int num5;
-            int num6;
-            int num8;
-            long num7;
+            int userId;
+            int valid;
+            int size;
+            int faceId;
+            int activeTime;
+            int reserved;
+            int vfCount;
+            long pin;
             DataTable table = new DataTable();
             table.Columns.Add("Size", typeof(string));
             table.Columns.Add("UID", typeof(string));
@@ -229,25 +229,25 @@ namespace OBMEVAN.MachinesManager.UDisk
             for (int i = 0; i < table.Rows.Count; i++)
             {
                 // Fields that fail to parse are left at 0 instead of rejecting the row.
-                int.TryParse(table.Rows[i]["UID"].ToString(), out num);
-                int.TryParse(table.Rows[i]["Valid"].ToString(), out num2);
-                int.TryParse(table.Rows[i]["Size"].ToString(), out num3);
-                int.TryParse(table.Rows[i]["FaceID"].ToString(), out num4);
-                int.TryParse(table.Rows[i]["ActiveTime"].ToString(), out num5);
-                int.TryParse(table.Rows[i]["Reserved"].ToString(), out num6);
-                int.TryParse(table.Rows[i]["VfCount"].ToString(), out num8);
+                int.TryParse(table.Rows[i]["UID"].ToString(), out userId);
+                int.TryParse(table.Rows[i]["Valid"].ToString(), out valid);
+                int.TryParse(table.Rows[i]["Size"].ToString(), out size);
+                int.TryParse(table.Rows[i]["FaceID"].ToString(), out faceId);
+                int.TryParse(table.Rows[i]["ActiveTime"].ToString(), out activeTime);
+                int.TryParse(table.Rows[i]["Reserved"].ToString(), out reserved);
+                int.TryParse(table.Rows[i]["VfCount"].ToString(), out vfCount);
                 // The PIN is parsed as a long and turned back into a string. A non-numeric PIN
                 // becomes "0", and leading zeros are lost. For example, "0012" becomes "12".
-                long.TryParse(table.Rows[i]["Pin"].ToString(), out num7);
+                long.TryParse(table.Rows[i]["Pin"].ToString(), out pin);
                 FaceTemp item = new FaceTemp();
-                item.UserId = num;
-                item.FaceId = num4;
-                item.Valid = num2;
-                item.Size = num3;
-                item.ActiveTime = num5;
-                item.Pin = num7.ToString();
-                item.Reserve = num6;
-                item.VFCOUNT = num8;
+                item.UserId = userId;
+                item.FaceId = faceId;
+                item.Valid = valid;
+                item.Size = size;
+                item.ActiveTime = activeTime;
+                item.Pin = pin.ToString();
+                item.Reserve = reserved;
+                item.VFCOUNT = vfCount;
                 item.Template = Convert.FromBase64String(table.Rows[i]["Face"].ToString());
                 lstFaceTemp.Add(item);
             }
