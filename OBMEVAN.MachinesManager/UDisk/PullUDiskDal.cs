@@ -528,7 +528,6 @@ namespace OBMEVAN.MachinesManager.UDisk
 
         public int ExportHoliday(List<AccHolidays> lstHoliday, DirectoryInfo dir, Machines Machine)
         {
-            int num;
             DataTable table = new DataTable();
             table.Columns.Add("Holiday", typeof(string));
             table.Columns.Add("HolidayType", typeof(string));
@@ -536,17 +535,17 @@ namespace OBMEVAN.MachinesManager.UDisk
             for (int i = 0; i < lstHoliday.Count; i++)
             {
                 AccHolidays holidays = lstHoliday[i];
-                DateTime datetime = holidays.start_date.Value;
-                DateTime datetime2 = holidays.end_date.Value;
-                TimeSpan span = datetime2 - datetime;
+                DateTime startDate = holidays.start_date.Value;
+                DateTime endDate = holidays.end_date.Value;
+                TimeSpan span = endDate - startDate;
                 // One row is written per calendar day, and both end days are included. For
                 // example, the 1st to the 3rd gives 3 rows. If the end date is before the start
                 // date, span.Days is negative and no rows are written for that holiday.
-                for (num = 0; num <= span.Days; num++)
+                for (int day = 0; day <= span.Days; day++)
                 {
                     DataRow row = table.NewRow();
                     // Each day is written as yyyyMMdd, the same format reTime reads back.
-                    row["Holiday"] = datetime.AddDays(num).ToString("yyyyMMdd");
+                    row["Holiday"] = startDate.AddDays(day).ToString("yyyyMMdd");
                     row["HolidayType"] = holidays.holiday_type;
                     row["Loop"] = holidays.loop_by_year;
                     table.Rows.Add(row);
@@ -636,13 +635,13 @@ namespace OBMEVAN.MachinesManager.UDisk
             {
                 return 0;
             }
-            DateTime time = StartTime.Value;
-            DateTime time2 = EndTime.Value;
-            int num = (time.Hour * 100) + time.Minute;
-            int num2 = (time2.Hour * 100) + time2.Minute;
+            DateTime start = StartTime.Value;
+            DateTime end = EndTime.Value;
+            int startHhmm = (start.Hour * 100) + start.Minute;
+            int endHhmm = (end.Hour * 100) + end.Minute;
             // HHMM is at most 2359, which fits in 16 bits, so the two halves never overlap.
             // Seconds are dropped.
-            return ((num << 0x10) | num2);
+            return ((startHhmm << 0x10) | endHhmm);
         }
 
         /// <summary>
@@ -654,15 +653,12 @@ namespace OBMEVAN.MachinesManager.UDisk
             DateTime time = DateTime.Now.Date;
             if (DT.ToString() != "")
             {
-                string str = "";
-                string str2 = "";
-                string str3 = "";
-                str = DT.Substring(0, 4);
-                str2 = DT.Substring(4, 2);
-                str3 = DT.Substring(6, 2);
+                string year = DT.Substring(0, 4);
+                string month = DT.Substring(4, 2);
+                string day = DT.Substring(6, 2);
                 // Convert.ToDateTime parses with the current culture. The year/month/day order
                 // with slashes is used here because it reads the same way in common cultures.
-                time = Convert.ToDateTime(str + "/" + str2 + "/" + str3);
+                time = Convert.ToDateTime(year + "/" + month + "/" + day);
             }
             return time;
         }
