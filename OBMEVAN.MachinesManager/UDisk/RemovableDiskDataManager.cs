@@ -204,9 +204,6 @@ namespace OBMEVAN.MachinesManager.UDisk
                 // ExportData look up.
                 dic = ConstructTableDescDic(TableDescContent);
             }
-            //关闭释放资源
-            streamReader = null;
-            fileStream = null;
             return dic;
         }
 
@@ -269,8 +266,6 @@ namespace OBMEVAN.MachinesManager.UDisk
 
                     streamReader.Close();
                     fileStream.Close();
-                    streamReader = null;
-                    fileStream = null;
 
                     firstSplit = SoptionsFileContent.Split("\r\n".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                     foreach (string temp in firstSplit)
@@ -408,7 +403,6 @@ namespace OBMEVAN.MachinesManager.UDisk
             FileStream fileStream;
             string TableDescContent;
             string DescFileName = "tabledesc.u";
-            Dictionary<string, string> dic = new Dictionary<string, string>();
             FileInfo fileinfo = GetFileInDir(DescFileName, dir);
             if (fileinfo == null)
             {
@@ -421,8 +415,6 @@ namespace OBMEVAN.MachinesManager.UDisk
             //关闭释放资源
             streamReader.Close();
             fileStream.Close();
-            streamReader = null;
-            fileStream = null;
             return TableDescContent;
         }
 
@@ -585,8 +577,6 @@ namespace OBMEVAN.MachinesManager.UDisk
                     {
                         fileStream = new FileStream(dataFiles[i].FullName, FileMode.Create, FileAccess.Write);
                         fileStream.Close();
-                        fileStream = null;
-                        dataFiles[i] = null;
                     }
                 }
             }
@@ -608,9 +598,6 @@ namespace OBMEVAN.MachinesManager.UDisk
                 streamWriter.Write(machine.UDataTableDescription);
                 streamWriter.Close();
                 fileStream.Close();
-
-                streamWriter = null;
-                fileStream = null;
             }
 
 
@@ -628,13 +615,9 @@ namespace OBMEVAN.MachinesManager.UDisk
                     machine.sn, machine.FirmwareVersion, 0, 0));
                 streamWriter.Close();
                 fileStream.Close();
-
-                streamWriter = null;
-                fileStream = null;
             }
 
-            Dictionary<string, string> dicDesc = new Dictionary<string, string>();
-            dicDesc = GetTableDescDictionary(dir);
+            Dictionary<string, string> dicDesc = GetTableDescDictionary(dir);
             // An empty .u file is created for each described table that has none, named from the
             // lower-cased key.
             foreach (string item in dicDesc.Keys)
@@ -644,8 +627,6 @@ namespace OBMEVAN.MachinesManager.UDisk
                 {
                     fileStream = new FileStream(fileinfo.FullName, FileMode.Create, FileAccess.Write);
                     fileStream.Close();
-                    fileStream = null;
-                    fileinfo = null;
                 }
             }
             return dir;
@@ -769,7 +750,6 @@ namespace OBMEVAN.MachinesManager.UDisk
                     if (fs != null)
                     {
                         fs.Close();
-                        fs = null;
                     }
                 }
             }
