@@ -100,12 +100,12 @@ namespace OBMEVAN.MachinesManager.UDisk
             {
                 // di.Name is the drive root, for example "E:\", so only top-level folders are
                 // searched.
-                DirectoryInfo pppdir = new DirectoryInfo(di.Name);
-                if (pppdir == null || !pppdir.Exists)
+                DirectoryInfo rootDir = new DirectoryInfo(di.Name);
+                if (rootDir == null || !rootDir.Exists)
                 {
                     return ret;
                 }
-                DirectoryInfo[] folders = pppdir.GetDirectories();
+                DirectoryInfo[] folders = rootDir.GetDirectories();
                 if (folders == null || folders.Length <= 0)
                 {
                     return ret;
@@ -307,19 +307,19 @@ namespace OBMEVAN.MachinesManager.UDisk
                 // called.
                 return -17;
             }
-            byte[] OrigionalFileBuffer = SysFile.ReadFile(FileName);
+            byte[] originalFileBuffer = SysFile.ReadFile(FileName);
             // The buffer is three times the file size because BufferToProtocolData writes its text
             // output over the input, and that output is longer than the input. A 100-byte file
             // gets a 300-byte buffer.
-            byte[] fileBuffer = new byte[OrigionalFileBuffer.Length * 3];
-            Array.Copy(OrigionalFileBuffer, 0, fileBuffer, 0, OrigionalFileBuffer.Length);
+            byte[] fileBuffer = new byte[originalFileBuffer.Length * 3];
+            Array.Copy(originalFileBuffer, 0, fileBuffer, 0, originalFileBuffer.Length);
             // An empty file returns 0 with an empty table. The check comes after the buffer is
             // made, because fileBuffer[0] would not exist for a zero-length file.
-            if (OrigionalFileBuffer.Length <= 0)
+            if (originalFileBuffer.Length <= 0)
             {
                 return result;
             }
-            result = BufferToProtocolData(BufferDescription, ref fileBuffer[0], OrigionalFileBuffer.Length);
+            result = BufferToProtocolData(BufferDescription, ref fileBuffer[0], originalFileBuffer.Length);
             if (result < 0)
             {
                 return result;
@@ -377,17 +377,13 @@ namespace OBMEVAN.MachinesManager.UDisk
         public static DateTime reTime(string DT)
         {
             DateTime date = DateTime.Now.Date;
-            string str = "", str2 = "", str3 = "";
             if (DT.ToString() != "")
             {
-                str = "";
-                str2 = "";
-                str3 = "";
-                str = DT.Substring(0, 4);
-                str2 = DT.Substring(4, 2);
-                str3 = DT.Substring(6, 2);
+                string year = DT.Substring(0, 4);
+                string month = DT.Substring(4, 2);
+                string day = DT.Substring(6, 2);
                 // The "/" separated text is parsed with the current culture's rules.
-                date = Convert.ToDateTime(str + "/" + str2 + "/" + str3);
+                date = Convert.ToDateTime(year + "/" + month + "/" + day);
             }
             return date;
         }
