@@ -256,7 +256,6 @@ namespace OBMEVAN.MachinesManager.UDisk
 
         public int ExportUserInfo(List<UserInfo> lstUserInfo, DirectoryInfo dir, Machines Machine)
         {
-            int num;
             DataTable table = new DataTable();
             table.Columns.Add("UID", typeof(string));
             table.Columns.Add("CardNo", typeof(string));
@@ -292,17 +291,16 @@ namespace OBMEVAN.MachinesManager.UDisk
             }
             // A negative result from ExportData is passed through as an error. Otherwise the
             // number of rows written is returned rather than ExportData's own result.
-            num = RemovableDiskDataManager.ExportData(RemovableDiskDataManager.DiskDataType.User, table, dir);
-            if (num >= 0)
+            int result = RemovableDiskDataManager.ExportData(RemovableDiskDataManager.DiskDataType.User, table, dir);
+            if (result >= 0)
             {
                 return table.Rows.Count;
             }
-            return num;
+            return result;
         }
 
         public int ExportFingerPrint(List<Template> lstFPTemplate, DirectoryInfo dir, Machines Machine)
         {
-            int num;
             DataTable table = new DataTable();
             table.Columns.Add("UID", typeof(string));
             table.Columns.Add("Pin", typeof(string));
@@ -347,17 +345,16 @@ namespace OBMEVAN.MachinesManager.UDisk
             }
             // Returns the number of rows written, not the number of templates passed in, because
             // templates missing the needed field were skipped.
-            num = RemovableDiskDataManager.ExportData(RemovableDiskDataManager.DiskDataType.Template, table, dir);
-            if (num >= 0)
+            int result = RemovableDiskDataManager.ExportData(RemovableDiskDataManager.DiskDataType.Template, table, dir);
+            if (result >= 0)
             {
                 return table.Rows.Count;
             }
-            return num;
+            return result;
         }
 
         public int ExportFingerVein(List<FingerVein> lstFVTemplate, DirectoryInfo dir, Machines Machine)
         {
-            int num;
             DataTable table = new DataTable();
             table.Columns.Add("PIN2", typeof(string));
             table.Columns.Add("FingerID", typeof(string));
@@ -382,17 +379,16 @@ namespace OBMEVAN.MachinesManager.UDisk
                     table.Rows.Add(row);
                 }
             }
-            num = RemovableDiskDataManager.ExportData(RemovableDiskDataManager.DiskDataType.FingerVein, table, dir);
-            if (num >= 0)
+            int result = RemovableDiskDataManager.ExportData(RemovableDiskDataManager.DiskDataType.FingerVein, table, dir);
+            if (result >= 0)
             {
                 return table.Rows.Count;
             }
-            return num;
+            return result;
         }
 
         public int ExportFaceTemplate(List<FaceTemp> lstFaceTemplate, DirectoryInfo dir, Machines Machine)
         {
-            int num;
             DataTable table = new DataTable();
             table.Columns.Add("Size", typeof(string));
             table.Columns.Add("UID", typeof(string));
@@ -423,12 +419,12 @@ namespace OBMEVAN.MachinesManager.UDisk
                     table.Rows.Add(row);
                 }
             }
-            num = RemovableDiskDataManager.ExportData(RemovableDiskDataManager.DiskDataType.FaceTemplate, table, dir);
-            if (num >= 0)
+            int result = RemovableDiskDataManager.ExportData(RemovableDiskDataManager.DiskDataType.FaceTemplate, table, dir);
+            if (result >= 0)
             {
                 return table.Rows.Count;
             }
-            return num;
+            return result;
         }
 
         public int ExportAuthorize(List<ObjUserAuthorize> lstUserAuthorize, DirectoryInfo dir, Machines Machine)
