@@ -34,7 +34,6 @@ namespace OBMEVAN.MachinesManager
                             int actualcount = i + 1 - EmptyLength;
                             byte[] ret = new byte[actualcount];
                             Array.Copy(buffer, 0, ret, 0, actualcount);
-                            buffer = null;
                             return ret;
                         }
                     }

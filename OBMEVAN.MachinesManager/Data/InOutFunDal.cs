@@ -121,8 +121,8 @@ namespace OBMEVAN.MachinesManager.Data
         {
             try
             {
-                int nCoudnt = m_devServer.GetDeviceDataCount(tableName, "", "");
-                return nCoudnt;
+                int count = m_devServer.GetDeviceDataCount(tableName, "", "");
+                return count;
             }
             catch
             {

@@ -49,7 +49,6 @@ namespace OBMEVAN.MachinesManager.UDisk
                 //清空重新创建文件
                 FileStream fs = new FileStream(tmpFName, FileMode.Create, FileAccess.Write);
                 fs.Close();
-                fs = null;
             }
             return true;
         }
