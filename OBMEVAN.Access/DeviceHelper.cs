@@ -11,9 +11,9 @@ namespace OBMEVAN.Access
         /// </summary>
         public static int ZKDateTimeConvert(DateTime start, DateTime end)
         {
-            int num = (start.Hour * 100) + start.Minute;
-            int num2 = (end.Hour * 100) + end.Minute;
-            return (num << 0x10) | num2;
+            int startHhmm = (start.Hour * 100) + start.Minute;
+            int endHhmm = (end.Hour * 100) + end.Minute;
+            return (startHhmm << 0x10) | endHhmm;
         }
     }
 }
