@@ -72,7 +72,7 @@ namespace OBMEVAN.Data.OleDbDAL.DAL
             }
             else
             {
-                // No description downloaded yet: an empty one. The window's export (AM.7:452)
+                // No description downloaded yet: an empty one. The window's export tab
                 // decodes it without a null check, then skips the machine as having no tables.
                 model.utabledesc = new byte[0];
             }
