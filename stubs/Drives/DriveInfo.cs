@@ -1,9 +1,10 @@
-// Stand-in for the framework's System.IO.DriveInfo, compiled into 001 and 002 when not building
-// on Windows (it shadows the real type there, warning CS0436). Mono on Linux never reports a
-// removable drive, so this reports every existing folder named in the environment variable
-// REMOVABLE_DRIVES (':'-separated) as a removable drive whose Name ends in '/', followed by the
-// machine's own drives as the real DriveInfo reports them. A folder's sizes are those of the
-// real drive that holds it. Only the members the project calls are here.
+// Stand-in for the framework's System.IO.DriveInfo, compiled into OBMEVAN.Access and
+// OBMEVAN.MachinesManager when not building on Windows (it shadows the real type there, warning
+// CS0436). Mono on Linux never reports a removable drive, so this reports every existing folder
+// named in the environment variable REMOVABLE_DRIVES (':'-separated) as a removable drive whose
+// Name ends in '/', followed by the machine's own drives as the real DriveInfo reports them. A
+// folder's sizes are those of the real drive that holds it. Only the members the project calls
+// are here.
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.ExceptionServices;

@@ -1,6 +1,6 @@
 // Stand-in for System.Data.OleDb.OleDbCommand. OLE DB and the Access (Jet) engine are not
 // available on Mono, so this hands the work on to SQLite through Mono.Data.Sqlite. Compiled into
-// 003 only when not building on Windows.
+// OBMEVAN.Data.OleDbDAL only when not building on Windows.
 // As in OLE DB, parameters fill the SQL's placeholders (? or @name) in order; a parameter whose
 // name matches an @name placeholder fills it wherever it stands.
 using System.Collections.Generic;

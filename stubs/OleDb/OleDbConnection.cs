@@ -1,6 +1,7 @@
 // Stand-in for System.Data.OleDb.OleDbConnection. OLE DB and the Access (Jet) engine are not
 // available on Mono (its OleDb classes throw NotImplementedException), so this hands the work on
-// to SQLite through Mono.Data.Sqlite. Compiled into 003 only when not building on Windows.
+// to SQLite through Mono.Data.Sqlite. Compiled into OBMEVAN.Data.OleDbDAL only when not building
+// on Windows.
 // The connection string's Data Source is the database file (relative: beside the program); a
 // missing file is created from the schema.sql that ships beside this assembly. Access's cint()
 // is registered as an SQLite function.

@@ -1,7 +1,7 @@
 // Stand-in for System.Data.OleDb.OleDbDataAdapter. OLE DB and the Access (Jet) engine are not
 // available on Mono, so this hands the work on to SQLite through Mono.Data.Sqlite. Compiled into
-// 003 only when not building on Windows. Column types follow the declared SQLite types, so
-// DATETIME columns fill as DateTime and BLOB columns as byte[].
+// OBMEVAN.Data.OleDbDAL only when not building on Windows. Column types follow the declared SQLite
+// types, so DATETIME columns fill as DateTime and BLOB columns as byte[].
 using Mono.Data.Sqlite;
 
 namespace System.Data.OleDb

@@ -1,7 +1,7 @@
 // Stand-in for System.Data.OleDb.OleDbParameter. OLE DB and the Access (Jet) engine are not
 // available on Mono (its OleDbParameter constructor throws), so the value is handed on to SQLite,
 // which stores it by the value's own type; the OLE DB type and size are not needed there.
-// Compiled into 003 only when not building on Windows.
+// Compiled into OBMEVAN.Data.OleDbDAL only when not building on Windows.
 namespace System.Data.OleDb
 {
     internal sealed class OleDbParameter

@@ -1,6 +1,6 @@
 // Stand-in for System.Data.OleDb.OleDbType (the values are OLE DB's). OLE DB and the Access (Jet)
 // engine are not available on Mono; the stand-in hands the work on to SQLite, which keeps values
-// by their own type. Compiled into 003 only when not building on Windows.
+// by their own type. Compiled into OBMEVAN.Data.OleDbDAL only when not building on Windows.
 namespace System.Data.OleDb
 {
     internal enum OleDbType
