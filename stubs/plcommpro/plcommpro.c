@@ -198,31 +198,31 @@ static int parse_desc(const char *desc, dfield **fields)
 
 API int ProtocolDataToBuffer(char *Buffer, const char *Datas, const char *ProStruct, const char *TableName)
 {
-    dfield *names;
+    dfield *fields;
     span rest = cstr(Datas), line;
     sbuf out = { 0 };
     int nf, rows = 0;
     (void)TableName;
     if (!Buffer) return ERR_ARG;
-    nf = parse_desc(ProStruct, &names);
+    nf = parse_desc(ProStruct, &fields);
     if (nf < 0) return nf;
     if (nf == 0) return ERR_DESC;
     while (next_line(&rest, &line)) {
         row r;
         int n = parse_row(line, &r);
-        if (n < 0) { free(names); free(out.p); return n; }
+        if (n < 0) { free(fields); free(out.p); return n; }
         if (n == 0) continue;
         if (rows++) sb_add(&out, "\r\n", 2);
         for (int i = 0; i < nf; i++) {
-            const span *v = row_value(&r, names[i].name);
-            sb_add(&out, names[i].name.p, names[i].name.n);
+            const span *v = row_value(&r, fields[i].name);
+            sb_add(&out, fields[i].name.p, fields[i].name.n);
             sb_add(&out, "=", 1);
             if (v) sb_add(&out, v->p, v->n);
             sb_add(&out, "\t", 1);
         }
         free(r.f);
     }
-    free(names);
+    free(fields);
     if (out.oom) { free(out.p); return ERR_MEMORY; }
     if (out.n) memcpy(Buffer, out.p, out.n);
     free(out.p);
@@ -233,22 +233,22 @@ API int ProtocolDataToBuffer(char *Buffer, const char *Datas, const char *ProStr
  * row to tell, left out). */
 API int BufferToProtocolData(const char *ProStruct, char *Buffer, int Datalen)
 {
-    dfield *names;
+    dfield *fields;
     sbuf out = { 0 };
     char *in;
     int nf, rows = 0, err = 0;
     if (!Buffer || Datalen < 0) return ERR_ARG;
-    nf = parse_desc(ProStruct, &names);
+    nf = parse_desc(ProStruct, &fields);
     if (nf < 0) return nf;
     if (nf == 0) return ERR_DESC;
     in = malloc((size_t)Datalen + 1);
-    if (!in) { free(names); return ERR_MEMORY; }
+    if (!in) { free(fields); return ERR_MEMORY; }
     memcpy(in, Buffer, (size_t)Datalen);
     {
         span rest = { in, (size_t)Datalen }, line;
         for (int i = 0; i < nf; i++) {
             if (i) sb_add(&out, ",", 1);
-            sb_add(&out, names[i].name.p, names[i].name.n);
+            sb_add(&out, fields[i].name.p, fields[i].name.n);
         }
         sb_add(&out, "\r\n", 2);
         while (!err && next_line(&rest, &line)) {
@@ -258,21 +258,21 @@ API int BufferToProtocolData(const char *ProStruct, char *Buffer, int Datalen)
             if (n == 0) continue;
             for (int j = 0; j < r.n && !err; j++) {
                 int known = 0;
-                for (int i = 0; i < nf && !known; i++) known = span_ieq(r.f[j].name, names[i].name);
+                for (int i = 0; i < nf && !known; i++) known = span_ieq(r.f[j].name, fields[i].name);
                 if (!known) err = ERR_FIELD;
             }
             for (int i = 0; i < nf && !err; i++) {
-                const span *v = row_value(&r, names[i].name);
+                const span *v = row_value(&r, fields[i].name);
                 if (i) sb_add(&out, ",", 1);
                 if (v && v->n) sb_add(&out, v->p, v->n);
-                else if (names[i].number) sb_add(&out, "0", 1);
+                else if (fields[i].number) sb_add(&out, "0", 1);
             }
             sb_add(&out, "\r\n", 2);
             rows++;
             free(r.f);
         }
     }
-    free(names);
+    free(fields);
     if (!err && out.oom) err = ERR_MEMORY;
     if (!err && out.n > 2 * (size_t)Datalen) {
         if (rows) err = ERR_SPACE;
