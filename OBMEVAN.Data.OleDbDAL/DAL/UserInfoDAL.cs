@@ -35,8 +35,8 @@ namespace OBMEVAN.Data.OleDbDAL.DAL
             OleDbParameter[] parameters = {
                     new OleDbParameter("@Badgenumber", OleDbType.VarChar, 20)};
             parameters[0].Value = badgeNumber;
-            object obj = DbHelperOleDb.GetSingle(strSql.ToString(), parameters);
-            return obj == null ? -1 : Convert.ToInt32(obj);
+            object id = DbHelperOleDb.GetSingle(strSql.ToString(), parameters);
+            return id == null ? -1 : Convert.ToInt32(id);
         }
 
         /// <summary>
