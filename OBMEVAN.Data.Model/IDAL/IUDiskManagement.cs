@@ -9,7 +9,7 @@ namespace OBMEVAN.Data.IDAL
     {
         DataSet GetUserListAll();
         DataSet GetUserListByWhere(string where);
-        string GetUserName(string where);
+        string GetUserName(string badgeNumber);
         DataSet GetTemplateListALL();
         DataSet GetTimezoneListALL();
         DataSet GetCardauthorize(string strWhere);

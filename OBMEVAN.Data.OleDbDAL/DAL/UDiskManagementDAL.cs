@@ -37,14 +37,14 @@ namespace OBMEVAN.Data.OleDbDAL.DAL
        /// <summary>
        /// 根据工号查询姓名
        /// </summary>
-       public string GetUserName(string where)
+       public string GetUserName(string badgeNumber)
        {
            StringBuilder strSql = new StringBuilder();
            strSql.Append("select name from UserINFO where Badgenumber=@p_Badgenumber ");
       
            OleDbParameter[] parameters = {
 					new OleDbParameter("@p_Badgenumber", OleDbType.VarChar,20)};
-           parameters[0].Value =where;
+           parameters[0].Value =badgeNumber;
 
            return (string)DbHelperOleDb.GetSingle(strSql.ToString(), parameters);
         }
