@@ -91,22 +91,21 @@ namespace UDiskDecodeData
         /// </summary>
         public List<TLoginfo> ImportLog(string FileName)
         {
-            List<TLoginfo> temp = new List<TLoginfo>();
+            List<TLoginfo> logs = new List<TLoginfo>();
             try
             {
                 for (int kk = 0; kk < 1; kk++)
                 {
-                    int temp1;
+                    int tab;
                     int nI;
                     string st;
-                    string spin;
+                    string sverify;
                     string smid;
                     string sthecheck;
                     DateTime scheck;
-                    string stmp;
+                    string sbadge;
                     string str = Decrypt(File.ReadAllBytes(FileName));
 
-                    temp1 = str.Length;
                     nI = str.IndexOf("\r\n");
                     while (nI >= 0)
                     {
@@ -114,12 +113,12 @@ namespace UDiskDecodeData
                         st = str.Substring(0, nI);
                         str = str.Substring(nI + 2, str.Length - nI - 2);
                         // A line with no tab or an empty badge is skipped.
-                        temp1 = st.IndexOf("\t");
-                        if (temp1 < 0)
-                            temp1 = 0;
-                        sthecheck = st.Substring(0, temp1);
-                        stmp = sthecheck.Trim();
-                        if (stmp == "")
+                        tab = st.IndexOf("\t");
+                        if (tab < 0)
+                            tab = 0;
+                        sthecheck = st.Substring(0, tab);
+                        sbadge = sthecheck.Trim();
+                        if (sbadge == "")
                         {
                             nI = str.IndexOf("\r\n");
                             continue;
@@ -127,22 +126,22 @@ namespace UDiskDecodeData
                         try
                         {
 
-                            st = st.Substring(temp1 + 1);
+                            st = st.Substring(tab + 1);
                             // A missing tab makes Substring throw, dropping the whole line.
-                            temp1 = st.IndexOf("\t");
+                            tab = st.IndexOf("\t");
 
 
-                            sthecheck = st.Substring(0, temp1);
+                            sthecheck = st.Substring(0, tab);
                             scheck = AnsiStr2DateTime(sthecheck);
 
-                            st = st.Substring(temp1 + 1);
-                            temp1 = st.IndexOf("\t");
+                            st = st.Substring(tab + 1);
+                            tab = st.IndexOf("\t");
 
-                            smid = st.Substring(0, temp1);
-                            st = st.Substring(temp1 + 1);
-                            temp1 = st.IndexOf("\t");
+                            smid = st.Substring(0, tab);
+                            st = st.Substring(tab + 1);
+                            tab = st.IndexOf("\t");
 
-                            sthecheck = st.Substring(0, temp1);
+                            sthecheck = st.Substring(0, tab);
                             try
                             {
                                 // A check type above 5 or not a number falls back to 0.
@@ -155,31 +154,30 @@ namespace UDiskDecodeData
                             }
 
 
-                            st = st.Substring(temp1 + 1);
-                            temp1 = st.IndexOf("\t");
-                            if (temp1 > 0)
+                            st = st.Substring(tab + 1);
+                            tab = st.IndexOf("\t");
+                            if (tab > 0)
                             {
-                                spin = st.Substring(0, temp1);
+                                sverify = st.Substring(0, tab);
                             }
                             else
                             {
-                                spin = st;
+                                sverify = st;
                             }
 
                             try
                             {
-                                 TLoginfo tlog;
-                                 tlog = new TLoginfo();
-                                 tlog.BADGENUMBER = stmp.Trim();
+                                 TLoginfo tlog = new TLoginfo();
+                                 tlog.BADGENUMBER = sbadge.Trim();
                                  tlog.macid = Convert.ToInt32(smid);
                                  tlog.checktime = scheck;
                                  // A negative check type throws here, dropping the record before
                                  // it is counted.
                                  tlog.checktype = CheckInTag[Convert.ToInt32(sthecheck)];
-                                 tlog.verifyType = Convert.ToInt32(spin);
+                                 tlog.verifyType = Convert.ToInt32(sverify);
                                  if (Convert.ToInt32(sthecheck) != 255)
                                  {
-                                     temp.Add(tlog);
+                                     logs.Add(tlog);
                                      addNum++;
                                  }
                                  recCount++;
@@ -206,7 +204,7 @@ namespace UDiskDecodeData
             {
             }
 
-            return temp;
+            return logs;
         }
     }
 }
