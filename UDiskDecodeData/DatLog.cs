@@ -32,28 +32,28 @@ namespace UDiskDecodeData
         /// the low one, so bytes 124 and 123 give 0x41, 'A'. Values above 127 become '?'. An odd
         /// byte count throws, and the spare last slot leaves a trailing '0'.
         /// </summary>
-        private string Decrypt(byte[] str)
+        private string Decrypt(byte[] data)
         {
 
             int i, chInit, chEnd;
             int Count = 0;
             i = 0;
-            int strLen = str.Length;
+            int strLen = data.Length;
             short chLast;
             string Result = new string('0', strLen / 2 + 1);
             char[] cs = Result.ToCharArray();
             for (; i < strLen; i = i + 2)
             {
-                chInit = (str[i] - 120);
-                chLast = (Int16)(str[i + 1]);
+                chInit = (data[i] - 120);
+                chLast = (Int16)(data[i + 1]);
                 chEnd = (chLast - 122);
                 cs[Count] = System.Text.Encoding.ASCII.GetChars(BitConverter.GetBytes((((chInit << 4) + chEnd))))[0];
                 Count++;
             }
             Result = "";
-            foreach (char str1 in cs)
+            foreach (char c in cs)
             {
-                Result = Result + str1;
+                Result = Result + c;
             }
             return Result;
         }
