@@ -211,7 +211,7 @@ namespace OBMEVAN.Tests
             Exec(machine, 64, 4, "Clock", 9, "clock", "SN64", "fw3", Encoding.Default.GetBytes(desc), 0, 9, 0);
             new AccLevelsetDoorGroupBll(null).Add(new AccLevelsetDoorGroup { acclevelset_id = 1, accdoor_no_exp = 1, accdoor_device_id = 61 });
 
-            // AM.7:411-416 with the spaces before "or" put in; "and" binds first, as there.
+            // The export tab's machine query, with the spaces before "or" put in; "and" binds first, as there.
             List<Machines> list = new MachinesBll(db.ConnectionString).GetModelList("id in(select distinct  accdoor_device_id from acc_levelset_door_group order by accdoor_device_id) and device_type = "
                 + (int)DeviceTypeName.ACCESS
                 + " or device_type ="

@@ -11,7 +11,7 @@ using static OBMEVAN.Tests.FormFixture;
 namespace OBMEVAN.Tests
 {
     /// <summary>
-    /// The database reads of 003 on a temporary database file. DbHelperOleDb's connection string
+    /// The database reads of OBMEVAN.Data.OleDbDAL on a temporary database file. DbHelperOleDb's connection string
     /// is static: test classes that use the database share the "Database" collection, so they
     /// never run at the same time.
     /// </summary>

@@ -16,7 +16,7 @@ using Xunit;
 namespace OBMEVAN.Tests
 {
     /// <summary>
-    /// The U-disk managers of 002 on a temporary folder that REMOVABLE_DRIVES makes a removable
+    /// The U-disk managers of OBMEVAN.MachinesManager on a temporary folder that REMOVABLE_DRIVES makes a removable
     /// drive, and InOutFunDal on the stand-in device. Tests that set REMOVABLE_DRIVES share the
     /// collection, since the variable is the process's.
     /// </summary>
