@@ -218,7 +218,7 @@ namespace OBMEVAN.Access
                 DirectoryInfo upath2 = new DirectoryInfo(upath);
 
                 
-                int ret = udiskBll.ExportFingerPrint(lstAllTemplate, upath2, dev);
+                udiskBll.ExportFingerPrint(lstAllTemplate, upath2, dev);
             }
             catch { return -2; }
             return 1;
@@ -246,10 +246,9 @@ namespace OBMEVAN.Access
                         break;
                     }
                 }
-                StringBuilder tempsb = new StringBuilder(structs);
                 // Element 0 of this split is not a field; the record loop below starts at index 1.
-                string[] structarray = tempsb.ToString().Split(new Char[] { ',' });
-                string yyy = "";
+                string[] structarray = structs.Split(new Char[] { ',' });
+                string records = "";
                 m_Templatetable.Clear();
                 m_Userauthorize.Clear();
                 string Condition = "and dg.accdoor_device_id = " + dev.ID;
@@ -267,34 +266,34 @@ namespace OBMEVAN.Access
                             DataTable dta = dsa.Tables[0];
                             if (dta.Rows.Count > 0)
                             {
-                                // If no row matches this user, smasp stays a fresh row whose Pin
+                                // If no row matches this user, authorizeRow stays a fresh row whose Pin
                                 // is DBNull and reads as "", so the user is not added.
-                                DataRow smasp = m_Userauthorize.NewRow();
+                                DataRow authorizeRow = m_Userauthorize.NewRow();
                                 int doorid = 0;
                                 for (int j = 0; j < dta.Rows.Count; j++)
                                 {
                                     if (dta.Rows[j]["Badgenumber"].ToString() == m_browdatatable.Rows[i]["PIN"].ToString())
                                     {
-                                        smasp = m_Userauthorize.NewRow();
-                                        smasp["Pin"] = dta.Rows[j]["Badgenumber"];
-                                        smasp["AuthorizeTimezoneId"] = dta.Rows[j]["level_timeseg_id"];
+                                        authorizeRow = m_Userauthorize.NewRow();
+                                        authorizeRow["Pin"] = dta.Rows[j]["Badgenumber"];
+                                        authorizeRow["AuthorizeTimezoneId"] = dta.Rows[j]["level_timeseg_id"];
                                         // doorid is a running total, and each added row stores the
                                         // sum so far. Example: door values 1, 2 and 4 give rows
                                         // holding 1, 3 and 7.
                                         doorid = doorid + Convert.ToInt32(dta.Rows[j]["accdoor_no_exp"]);
-                                        smasp["Device_id"] = dta.Rows[j]["accdoor_device_id"];
+                                        authorizeRow["Device_id"] = dta.Rows[j]["accdoor_device_id"];
                                         // Matches that keep the total at zero are not added to
                                         // m_Userauthorize.
                                         if (doorid > 0)
                                         {
-                                            smasp["AuthorizeDoorId"] = doorid;
-                                            m_Userauthorize.Rows.Add(smasp);
+                                            authorizeRow["AuthorizeDoorId"] = doorid;
+                                            m_Userauthorize.Rows.Add(authorizeRow);
                                         }
                                     }
                                 }
-                                if (!lstAuthorize.Contains(smasp["Pin"].ToString()) && smasp["Pin"].ToString() != "")
+                                if (!lstAuthorize.Contains(authorizeRow["Pin"].ToString()) && authorizeRow["Pin"].ToString() != "")
                                 {
-                                    lstAuthorize.Add(smasp["Pin"].ToString());
+                                    lstAuthorize.Add(authorizeRow["Pin"].ToString());
                                 }
                             }
                             else
@@ -302,12 +301,12 @@ namespace OBMEVAN.Access
                                 // When dev has no authorization rows at all, each user gets a
                                 // default row with time zone 1 and door 1. lstAuthorize stays
                                 // empty, though, so the method still returns 1000.
-                                DataRow smasp = m_Userauthorize.NewRow();
-                                smasp["Pin"] = m_browdatatable.Rows[i]["PIN"];
-                                smasp["AuthorizeTimezoneId"] = 1;
-                                smasp["AuthorizeDoorId"] = 1;
-                                smasp["Device_id"] = dev.ID;
-                                m_Userauthorize.Rows.Add(smasp);
+                                DataRow authorizeRow = m_Userauthorize.NewRow();
+                                authorizeRow["Pin"] = m_browdatatable.Rows[i]["PIN"];
+                                authorizeRow["AuthorizeTimezoneId"] = 1;
+                                authorizeRow["AuthorizeDoorId"] = 1;
+                                authorizeRow["Device_id"] = dev.ID;
+                                m_Userauthorize.Rows.Add(authorizeRow);
                             }
                         }
                     }
@@ -401,24 +400,24 @@ namespace OBMEVAN.Access
                                 {
                                     // Every layout entry must contain '='; one without it makes
                                     // Substring throw, and the method returns 0.
-                                    string kkk = structarray[j].Substring(0, structarray[j].IndexOf('='));
+                                    string fieldName = structarray[j].Substring(0, structarray[j].IndexOf('='));
                                     if (j != structarray.Length - 1)
                                     {
-                                        if (kkk.ToLower() == "starttime")
+                                        if (fieldName.ToLower() == "starttime")
                                         {
                                             if (m_browdatatable.Rows[row]["StartTime"].ToString() != "0")
-                                                yyy += "StartTime=" + m_browdatatable.Rows[row]["StartTime"] + "\t";
+                                                records += "StartTime=" + m_browdatatable.Rows[row]["StartTime"] + "\t";
                                             else
-                                                yyy += "StartTime=" + 0 + "\t";
+                                                records += "StartTime=" + 0 + "\t";
                                         }
-                                        else if (kkk.ToLower() == "endtime")
+                                        else if (fieldName.ToLower() == "endtime")
                                         {
                                             if (m_browdatatable.Rows[row]["EndTime"].ToString() != "0")
-                                                yyy += "EndTime=" + m_browdatatable.Rows[row]["EndTime"] + "\t";
+                                                records += "EndTime=" + m_browdatatable.Rows[row]["EndTime"] + "\t";
                                             else
-                                                yyy += "EndTime=" + 0 + "\t";
+                                                records += "EndTime=" + 0 + "\t";
                                         }
-                                        else if (kkk.ToLower() == "password")
+                                        else if (fieldName.ToLower() == "password")
                                         {
                                             string tempPass = Convert.ToString(m_browdatatable.Rows[row]["Password"]);
                                             // Null characters are stripped first, so a padded
@@ -428,61 +427,61 @@ namespace OBMEVAN.Access
                                             // value.
                                             if (tempPass.Trim() == "" || tempPass == "0")
                                             {
-                                                yyy += "Password=" + "\t";
+                                                records += "Password=" + "\t";
                                             }
                                             else if (isFP10)
                                             {
                                                 // FP10 output carries the password as it is; other
                                                 // output passes it through pwdEncode.
-                                                yyy += "Password=" + tempPass.Trim() + "\t";
+                                                records += "Password=" + tempPass.Trim() + "\t";
                                             }
                                             else
                                             {
-                                                yyy += "Password=" + pwdEncode(tempPass.Trim()) + "\t";
+                                                records += "Password=" + pwdEncode(tempPass.Trim()) + "\t";
                                             }
                                         }
-                                        else if (kkk.ToLower() == "pin2")
+                                        else if (fieldName.ToLower() == "pin2")
                                         {
                                             // pin2 is always filled from the pin column, whatever
                                             // the layout holds.
-                                            yyy += kkk + "=" + m_browdatatable.Rows[row]["pin"] + "\t";
+                                            records += fieldName + "=" + m_browdatatable.Rows[row]["pin"] + "\t";
                                         }
-                                        else if (kkk.ToLower() == "name")
+                                        else if (fieldName.ToLower() == "name")
                                         {
-                                            if (m_browdatatable.Rows[row][kkk] == null)
+                                            if (m_browdatatable.Rows[row][fieldName] == null)
                                             {
-                                                m_browdatatable.Rows[row][kkk] = "";
+                                                m_browdatatable.Rows[row][fieldName] = "";
                                             }
-                                            yyy += kkk + "=" + m_browdatatable.Rows[row][kkk] + "\t";
+                                            records += fieldName + "=" + m_browdatatable.Rows[row][fieldName] + "\t";
                                         }
                                         else
                                         {
-                                            if (m_browdatatable.Rows[row][kkk] == null || m_browdatatable.Rows[row][kkk].ToString() == "")
+                                            if (m_browdatatable.Rows[row][fieldName] == null || m_browdatatable.Rows[row][fieldName].ToString() == "")
                                             {
                                                 // An empty cell is written as 0, then left holding
                                                 // "" in m_browdatatable. A DBNull cell therefore
                                                 // ends up as an empty string.
-                                                m_browdatatable.Rows[row][kkk] = 0;
-                                                yyy += kkk + "=" + m_browdatatable.Rows[row][kkk] + "\t";
-                                                m_browdatatable.Rows[row][kkk] = "";
+                                                m_browdatatable.Rows[row][fieldName] = 0;
+                                                records += fieldName + "=" + m_browdatatable.Rows[row][fieldName] + "\t";
+                                                m_browdatatable.Rows[row][fieldName] = "";
                                             }
                                             else
                                             {
-                                                yyy += kkk + "=" + m_browdatatable.Rows[row][kkk] + "\t";
+                                                records += fieldName + "=" + m_browdatatable.Rows[row][fieldName] + "\t";
                                             }
                                         }
                                     }
                                     else
                                     {
-                                        if (m_browdatatable.Rows[row][kkk].ToString() == "")
+                                        if (m_browdatatable.Rows[row][fieldName].ToString() == "")
                                         {
-                                            m_browdatatable.Rows[row][kkk] = 0;
-                                            yyy += kkk + "=" + m_browdatatable.Rows[row][kkk] + "\t\r\n";
-                                            m_browdatatable.Rows[row][kkk] = "";
+                                            m_browdatatable.Rows[row][fieldName] = 0;
+                                            records += fieldName + "=" + m_browdatatable.Rows[row][fieldName] + "\t\r\n";
+                                            m_browdatatable.Rows[row][fieldName] = "";
                                         }
                                         else
                                         {
-                                            yyy += kkk + "=" + m_browdatatable.Rows[row][kkk] + "\t\r\n";
+                                            records += fieldName + "=" + m_browdatatable.Rows[row][fieldName] + "\t\r\n";
                                         }
                                     }
                                 }
@@ -490,11 +489,10 @@ namespace OBMEVAN.Access
                         }
                     }
                 }
-                StringBuilder strUserData = new StringBuilder(yyy);
                 // The encoded table must fit in this 1 MiB buffer.
                 Byte[] Data = new Byte[1048576];
                 int length = 0;
-                length = ProtocolDataToBuffer(ref Data[0], strUserData.ToString(), structs, tabledesc_fd[0]);
+                length = ProtocolDataToBuffer(ref Data[0], records, structs, tabledesc_fd[0]);
                 // A non-positive length means nothing was encoded. The file just created is then
                 // deleted so no empty file stays on the drive.
                 if (length > 0)
