@@ -233,37 +233,37 @@ namespace OBMEVAN.Access
                         if (stringRealData != "")
                         {
                             // 先进行分行处理，得到一行为一条考勤记录
-                            string[] str1 =
+                            string[] lines =
                                 stringRealData.Split("\r\n".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                             // 第一行为表定义，储存了这个表有哪些数据项
-                            string[] tbstr1 = str1[0].Split(',');
+                            string[] fieldNames = lines[0].Split(',');
                             // 依次处理每一条考勤记录
-                            for (var j = 1; j < str1.Length - 1; j++)
+                            for (var j = 1; j < lines.Length - 1; j++)
                             {
                                 DataRow dr = attlogTable.NewRow();// attlogTable.NewRow();加载表结构
-                                var str2 = str1[j].Split(',');
+                                var fields = lines[j].Split(',');
                                 // 将考勤记录储存到数据表中
                                 dr["name"] = "";
                                 dr["machine"] = currentMachineSn;
                                 // Header names are matched by position, so a record must not have
                                 // more fields than the header. Names are lowercased, and a column
                                 // with no matching table column is dropped.
-                                for (var k = 0; k < str2.Length; k++)
+                                for (var k = 0; k < fields.Length; k++)
                                 {
                                     // 不同的表可能有不同的数据定义格式，
                                     // 以下主想是：对可能存在的数据项目依次匹配，找到就转移到数据表中相应项目。
-                                    var str3 = tbstr1[k].ToLower();
+                                    var fieldName = fieldNames[k].ToLower();
 
-                                    switch (str3)
+                                    switch (fieldName)
                                     {
                                         case "time_second": 
-                                            dr["time_second"] = getTime(Convert.ToInt64(str2[k]));
+                                            dr["time_second"] = getTime(Convert.ToInt64(fields[k]));
                                             break;
                                         case "pin":
 
-                                            dr["pin"] = str2[k];
+                                            dr["pin"] = fields[k];
                                             // An unknown badge number leaves the name empty.
-                                            dr["name"] = pinAndName.ContainsKey(str2[k].ToString())? pinAndName[str2[k].ToString()] : "";
+                                            dr["name"] = pinAndName.ContainsKey(fields[k])? pinAndName[fields[k]] : "";
                                             break;
                                         case "verified":
                                             // 301 and 302 decode with mode 0. 310 and every other
@@ -273,19 +273,19 @@ namespace OBMEVAN.Access
                                             {
                                                 case 301:
                                                 case 302:
-                                                    dr["verified"] = getVerifyType(str2[k], 0);break;
+                                                    dr["verified"] = getVerifyType(fields[k], 0);break;
                                                 case 310:
                                                 default:
-                                                    dr["verified"] = getVerifyType(str2[k], 1);break;
+                                                    dr["verified"] = getVerifyType(fields[k], 1);break;
 
                                             }
 
                                            
                                             break;
                                         default:
-                                            if (attlogTable.Columns.Contains(str3))
+                                            if (attlogTable.Columns.Contains(fieldName))
                                             {
-                                                dr[str3] = str2[k];
+                                                dr[fieldName] = fields[k];
                                             }
                                             break;
                                     }
