@@ -63,37 +63,37 @@ namespace OBMEVAN.Access
                                 // Once a row's Size is zero or negative, no further fields of that
                                 // row are appended, and the row's last field is skipped as well.
                                 // The flag is reset there so the next row starts clean.
-                                bool oidline = false;
+                                bool skipRow = false;
                                 for (int j = 1; j < desc.Length; j++)
                                 {
                                     // The field name is the text before '=' in the description
                                     // entry, and it is also used as the column name in
                                     // m_Templatetable, so both must match.
-                                    string desc1 = desc[j].Substring(0, desc[j].IndexOf('='));
+                                    string fieldName = desc[j].Substring(0, desc[j].IndexOf('='));
                                     // Every field except the last ends with a tab. The last one
                                     // ends with a tab and CRLF, which ends the record line.
                                     if (j != (desc.Length - 1))
                                     {
-                                        if (!oidline)
+                                        if (!skipRow)
                                         {
-                                            if (desc1.ToLower() == "template")
+                                            if (fieldName.ToLower() == "template")
                                             {
                                                 // An empty template is written as "Template=0"
                                                 // rather than left blank.
                                                 if (m_Templatetable.Rows[i]["Template"].ToString() == "")
                                                 {
-                                                    t += desc1 + "=" + 0 + "\t";
+                                                    t += fieldName + "=" + 0 + "\t";
                                                 }
                                                 else
                                                 {
-                                                    t += desc1 + "=" + m_Templatetable.Rows[i]["template"] + "\t";
+                                                    t += fieldName + "=" + m_Templatetable.Rows[i]["template"] + "\t";
                                                 }
                                             }
-                                            else if (desc1.ToLower() == "size")
+                                            else if (fieldName.ToLower() == "size")
                                             {
                                                 if (Convert.ToInt32(m_Templatetable.Rows[i]["Size"]) <= 0)
                                                 {
-                                                    oidline = true;
+                                                    skipRow = true;
                                                     continue;
                                                 }
                                                 else
@@ -103,38 +103,38 @@ namespace OBMEVAN.Access
                                                     t += "Size" + "=" + m_Templatetable.Rows[i]["Size"].ToString() + "\t";
                                                 }
                                             }
-                                            else if (desc1.ToLower() == "pin")
+                                            else if (fieldName.ToLower() == "pin")
                                             {
-                                                t += desc1 + "=" + m_Templatetable.Rows[i]["Pin"] + "\t";
+                                                t += fieldName + "=" + m_Templatetable.Rows[i]["Pin"] + "\t";
                                             }
                                             else
                                             {
-                                                t += desc1 + "=" + m_Templatetable.Rows[i][desc1] + "\t";
+                                                t += fieldName + "=" + m_Templatetable.Rows[i][fieldName] + "\t";
                                             }
                                         }
                                     }
                                     else
                                     {
-                                        if (oidline)
+                                        if (skipRow)
                                         {
-                                            oidline = false;
+                                            skipRow = false;
                                             continue;
                                         }
 
-                                        if (desc1.ToLower() == "template")
+                                        if (fieldName.ToLower() == "template")
                                         {
                                             if (m_Templatetable.Rows[i]["Template"].ToString() == "")
                                             {
-                                                t += desc1 + "=" + 0 + "\t\r\n";
+                                                t += fieldName + "=" + 0 + "\t\r\n";
                                             }
                                             else
                                             {
-                                                t += desc1 + "=" + m_Templatetable.Rows[i]["Template"] + "\t\r\n";
+                                                t += fieldName + "=" + m_Templatetable.Rows[i]["Template"] + "\t\r\n";
                                             }
                                         }
                                         else
                                         {
-                                            t += desc1 + "=" + m_Templatetable.Rows[i][desc1] + "\t\r\n";
+                                            t += fieldName + "=" + m_Templatetable.Rows[i][fieldName] + "\t\r\n";
                                         }
                                     }
                                 }
@@ -175,14 +175,14 @@ namespace OBMEVAN.Access
                         int lenn = 0;
                         for (int j = 1; j < desc.Length; j++)
                         {
-                            string pp = desc[j].Substring(0, desc[j].IndexOf('='));
+                            string fieldName = desc[j].Substring(0, desc[j].IndexOf('='));
                             if (j != (desc.Length - 1))
                             {
-                                t += pp + "=" + "\t";
+                                t += fieldName + "=" + "\t";
                             }
                             else
                             {
-                                t += pp + "=" + "\t\r\n";
+                                t += fieldName + "=" + "\t\r\n";
                             }
                         }
                         string strr = tabledesc_fd[6];
@@ -529,9 +529,9 @@ namespace OBMEVAN.Access
                                     // Each non-empty line is stored whole, keyed by the text before
                                     // its first '='. A line without '=' makes Substring throw, which
                                     // ends the whole import in the catch below.
-                                    int need = line.IndexOf('=');
-                                    string keyy = line.Substring(0, need);
-                                    hashlist.Add(keyy, line);
+                                    int index = line.IndexOf('=');
+                                    string key = line.Substring(0, index);
+                                    hashlist.Add(key, line);
                                 }
                             }
                         }
@@ -552,8 +552,8 @@ namespace OBMEVAN.Access
                     DataTable templateTable = new DataTable();
                     templateTable = m_Templatetable.Copy();
 
-                    DataTable holidayTablee = new DataTable();
-                    holidayTablee = holidayTable.Copy();
+                    DataTable deviceHolidayTable = new DataTable();
+                    deviceHolidayTable = holidayTable.Copy();
 
                     DataTable TimezoneTable = new DataTable();
                     TimezoneTable = m_TimezoneTable.Copy();
@@ -615,10 +615,10 @@ namespace OBMEVAN.Access
                         }
                         else if (list[j].Name == "holiday.u")
                         {
-                            isholidaydata = GetUData(path, holidayTablee, "holiday");
+                            isholidaydata = GetUData(path, deviceHolidayTable, "holiday");
                             if (isholidaydata > 0)
                             {
-                                hashUpadate[sn + "_holiday"] = holidayTablee;
+                                hashUpadate[sn + "_holiday"] = deviceHolidayTable;
                                 m_wait.ShowInfos(ShowMsgInfos.GetInfo("uImportHolidayFinish", "节假日导入完成") + "(" + sn + ")");
                             }
                             else
@@ -646,29 +646,29 @@ namespace OBMEVAN.Access
                             {
                                 // SuperAuthorize becomes the number of fingerprint rows whose Pin
                                 // equals the user's PIN.
-                                int supperRow = 0; 
-                                bool isMo = false;
-                                bool isMo10 = false;
+                                int templateCount = 0; 
+                                bool hasFp9 = false;
+                                bool hasFp10 = false;
                                 for (int k = 0; k < templateTable.Rows.Count; k++)
                                 {
 
                                     if (userTable.Rows[i1]["PIN"].ToString() == templateTable.Rows[k]["Pin"].ToString())
                                     {
-                                        supperRow++;
+                                        templateCount++;
                                         if (templateTable.Rows[k]["TemplateType"].ToString() == "10.0")
                                         {
-                                            isMo10 = true;
+                                            hasFp10 = true;
                                         }
                                         else if (templateTable.Rows[k]["TemplateType"].ToString() == "9.0")
                                         {
-                                            isMo = true;
+                                            hasFp9 = true;
                                         }
                                     }
                                 }
-                                userTable.Rows[i1]["superAuthorize"] = supperRow;
+                                userTable.Rows[i1]["superAuthorize"] = templateCount;
                                 // The type codes are joined, so a user with both 9.0 and 10.0
                                 // templates gets "9.010.0", and a user with neither gets "".
-                                userTable.Rows[i1]["gCDeviceType"] = (isMo == true ? "9.0" : "") + (isMo10 == true ? "10.0" : "");
+                                userTable.Rows[i1]["gCDeviceType"] = (hasFp9 ? "9.0" : "") + (hasFp10 ? "10.0" : "");
                             }
                             if (FaceTable.Rows.Count > 0)
                             {
