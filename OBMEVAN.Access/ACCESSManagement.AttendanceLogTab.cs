@@ -209,14 +209,14 @@ namespace OBMEVAN.Access
                             {
                                 foreach(string s in optionArray )
                                 {
-                                    string[] sa = s.Split('=');
-                                    if (sa[0] == "MachineType")
+                                    string[] pair = s.Split('=');
+                                    if (pair[0] == "MachineType")
                                     {
                                         // A trailing '\r' from Windows line ends is accepted,
                                         // because Int32 parsing allows trailing white space. A
                                         // value that is not a number, or a bare "MachineType" line
                                         // with no '=', is caught and leaves machineType at 0.
-                                        machineType = Convert.ToInt32(sa[1]);
+                                        machineType = Convert.ToInt32(pair[1]);
                                         break;
                                     }  
                                 }
@@ -300,7 +300,7 @@ namespace OBMEVAN.Access
                 #endregion
                 #region 导入(U盘).dat文件 
 
-                List<TLoginfo> enrolltemplates = new List<TLoginfo>();
+                List<TLoginfo> logs = new List<TLoginfo>();
                 FileInfo[] files2 = new DirectoryInfo(udiskDir).GetFiles();
                 foreach (FileInfo file2 in files2)
                 {
@@ -311,11 +311,11 @@ namespace OBMEVAN.Access
                         string fileName = file2.Name.Substring(0, index);
                         if (fileName.Contains("_"))
                         {
-                            string[] ch = fileName.Split('_');
-                            if (ch[1] == "attlog")
+                            string[] parts = fileName.Split('_');
+                            if (parts[1] == "attlog")
                             {
-                                enrolltemplates = DatLog.Instance.ImportLog(file2.FullName);
-                                foreach (TLoginfo info in enrolltemplates)
+                                logs = DatLog.Instance.ImportLog(file2.FullName);
+                                foreach (TLoginfo info in logs)
                                 {
                                     DataRow dr = attlogTable.NewRow();
                                     dr["pin"] = info.BADGENUMBER;
