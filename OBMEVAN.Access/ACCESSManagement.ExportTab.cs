@@ -432,7 +432,7 @@ namespace OBMEVAN.Access
 
                             int deviceid = list[index].MachineNumber;
 
-                            string sn = list[index].device_name;
+                            string deviceName = list[index].device_name;
 
                             string serialnum = list[index].sn;
 
@@ -492,7 +492,7 @@ namespace OBMEVAN.Access
 
                                 //options
                                 Str_TDesc = "MachineType=" + machinetype + "\r\n DeviceID=" + deviceid
-                                            + "\r\n DeviceName=" + sn + "\r\n SN=" + serialnum
+                                            + "\r\n DeviceName=" + deviceName + "\r\n SN=" + serialnum
                                             + "\r\n FirmVer=" + Str_firmver;
                                 //把数据写入option文件
                                 optionToU(Str_filename + Str_optionfile, Str_TDesc);
