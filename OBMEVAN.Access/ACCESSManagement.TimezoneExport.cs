@@ -361,31 +361,30 @@ namespace OBMEVAN.Access
                         FileStream fs = new FileStream(upath, FileMode.Create, FileAccess.Write);
                         if (m_Userauthorize.Rows.Count > 0)
                         {
-                            System.Data.DataTable syncuserdt = new DataTable();
 
                             //获取需要提取的用户  更具提取的用户量 增加数据表条数
-                            System.Collections.ArrayList list = new System.Collections.ArrayList();
+                            System.Collections.ArrayList pins = new System.Collections.ArrayList();
                             // Collects the distinct Pin values, compared as strings, in the order
                             // they first appear. Each pin then gets exactly one "Pin=" prefix.
                             for (int i = 0; i < m_Userauthorize.Rows.Count; i++)
                             {
-                                if (!list.Contains(m_Userauthorize.Rows[i]["Pin"].ToString()))
+                                if (!pins.Contains(m_Userauthorize.Rows[i]["Pin"].ToString()))
                                 {
-                                    list.Add(m_Userauthorize.Rows[i]["Pin"].ToString());
+                                    pins.Add(m_Userauthorize.Rows[i]["Pin"].ToString());
                                 }
                             }
                             // Output is grouped by pin: the pin is written once, followed by one
                             // line per authorization row for that pin. For example, pin 5 with
                             // rows (timezone 1, door 1) and (timezone 2, door 3) gives
                             // "Pin=5\tAuthorizeTimezoneId=1\tAuthorizeDoorId=1\t\r\nAuthorizeTimezoneId=2\tAuthorizeDoorId=3\t\r\n".
-                            for (int i = 0; i < list.Count; i++)
+                            for (int i = 0; i < pins.Count; i++)
                             {
-                                ActiveFlagSqlValue += "Pin=" + list[i] + "\t";
+                                ActiveFlagSqlValue += "Pin=" + pins[i] + "\t";
                                 // Scans the whole table for each pin, so the work grows with pins
                                 // × rows. Row order within a pin follows the table order.
                                 for (int j = 0; j < m_Userauthorize.Rows.Count; j++)
                                 {
-                                    if (list[i].ToString() == m_Userauthorize.Rows[j]["Pin"].ToString())
+                                    if (pins[i].ToString() == m_Userauthorize.Rows[j]["Pin"].ToString())
                                     {
                                         ActiveFlagSqlValue += "AuthorizeTimezoneId=" + m_Userauthorize.Rows[j]["AuthorizeTimezoneId"].ToString() + "\t";
                                         ActiveFlagSqlValue += "AuthorizeDoorId=" + m_Userauthorize.Rows[j]["AuthorizeDoorId"] + "\t\r\n";
