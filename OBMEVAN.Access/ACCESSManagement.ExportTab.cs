@@ -27,8 +27,7 @@ namespace OBMEVAN.Access
 
             m_datatable.Clear();
 
-            DataSet ds = null;
-            ds = this.UDisk.GetUserListByWhere(str_where);
+            DataSet ds = this.UDisk.GetUserListByWhere(str_where);
             if (ds != null)
             {
                 if (ds.Tables[0].Rows.Count > 0)
@@ -148,8 +147,7 @@ namespace OBMEVAN.Access
             {
                 if (m_datatable.Rows.Count > 0)
                 {
-                    int[] row = null;
-                    row = DevExpressHelper.GetCheckedRows(gridUser, "Check");
+                    int[] row = DevExpressHelper.GetCheckedRows(gridUser, "Check");
 
                     if (row != null && row.Length > 0 && row[0] >= 0 && row[0] < m_datatable.Rows.Count)
                     {
@@ -232,8 +230,7 @@ namespace OBMEVAN.Access
             {
                 if (m_browdatatable.Rows.Count > 0)
                 {
-                    int[] row = null;
-                    row = DevExpressHelper.GetCheckedRows(this.grd_browview, "Check");
+                    int[] row = DevExpressHelper.GetCheckedRows(this.grd_browview, "Check");
                     if (row != null && row.Length > 0 && row[0] >= 0 && row[0] < m_browdatatable.Rows.Count)
                     {
                         for (int i = 0; i < row.Length; i++)
@@ -633,8 +630,7 @@ namespace OBMEVAN.Access
 
         private void btnX2_Click_1(object sender, EventArgs e)
         {
-            string strFileName = string.Empty;
-            strFileName = DateTime.Now.Year + DateTime.Now.Month.ToString("00") + DateTime.Now.Day.ToString("00") + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second;
+            string strFileName = DateTime.Now.Year + DateTime.Now.Month.ToString("00") + DateTime.Now.Day.ToString("00") + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second;
             DevExpressHelper.OutData(this.grd_brow, strFileName);
         }
 
