@@ -628,8 +628,7 @@ namespace OBMEVAN.Access
                         }
                         else if (list[j].Name == "face.u")
                         {
-                            int _isFaceData = 0;
-                            _isFaceData = GetUData(path, FaceTable, "face");
+                            int _isFaceData = GetUData(path, FaceTable, "face");
                             if (_isFaceData > 0)
                             {
                                 hashUpadate[sn + "_face"] = FaceTable;
@@ -782,11 +781,11 @@ namespace OBMEVAN.Access
                     #region 用户
                     foreach (System.Collections.DictionaryEntry de in hashUpadate)
                     {
-                        string t = de.Key.ToString();
-                        string ty = t.Split('_')[1];
-                        if (ty == "user")//导入用户数据 保存数据库
+                        string key = de.Key.ToString();
+                        string area = key.Split('_')[1];
+                        if (area == "user")//导入用户数据 保存数据库
                         {
-                            int isUserInsert = updateUserData(t.Split('_')[0], (DataTable)de.Value, arrayList);
+                            int isUserInsert = updateUserData(key.Split('_')[0], (DataTable)de.Value, arrayList);
                             if (isUserInsert > 0)
                             {
                                 m_wait.ShowInfos(ShowMsgInfos.GetInfo("uDataUserSaveFinish", "用户保存完成"));
