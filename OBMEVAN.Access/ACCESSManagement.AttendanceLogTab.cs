@@ -59,7 +59,7 @@ namespace OBMEVAN.Access
                 }
 
 
-                #region  Seek Do not have to find the directory U, attlog.dat 
+                #region No device folders: look for attlog files in the root
 
                 List<FileSystemInfo> listAllMachineSn = ListFolderFiles(new DirectoryInfo(udiskDir));
                 if (listAllMachineSn == null || listAllMachineSn.Count == 0)
@@ -89,7 +89,7 @@ namespace OBMEVAN.Access
 
 
                 }
-                #endregion Seek Do not have to find the directory U, attlog.dat 
+                #endregion No device folders: look for attlog files in the root
 
                 //U盘导出后是工号
                 pinAndName = new Dictionary<string, string>();
