@@ -19,7 +19,7 @@ namespace OBMEVAN.Access
         {
             // Timezone ids already written, compared as strings, so a timezone referenced by
             // several authorization rows is written only once.
-            System.Collections.ArrayList list = new System.Collections.ArrayList();
+            System.Collections.ArrayList writtenIds = new System.Collections.ArrayList();
             // Any earlier output at this path is removed first. If no timezones are found, no new
             // file is created and the method still returns 1.
             if (File.Exists(upath))
@@ -64,9 +64,9 @@ namespace OBMEVAN.Access
                                 // Ids are compared by their string form, so values such as 1 and
                                 // "1" match. The list check stops a second authorization row for
                                 // the same timezone from writing a duplicate record.
-                                if (m_Userauthorize.Rows[j]["AuthorizeTimezoneId"].ToString() == dt.Rows[i]["id"].ToString() && !list.Contains(m_Userauthorize.Rows[j]["AuthorizeTimezoneId"].ToString()))
+                                if (m_Userauthorize.Rows[j]["AuthorizeTimezoneId"].ToString() == dt.Rows[i]["id"].ToString() && !writtenIds.Contains(m_Userauthorize.Rows[j]["AuthorizeTimezoneId"].ToString()))
                                 {
-                                    list.Add(m_Userauthorize.Rows[j]["AuthorizeTimezoneId"].ToString());
+                                    writtenIds.Add(m_Userauthorize.Rows[j]["AuthorizeTimezoneId"].ToString());
                                     // Each record is a line of name=value fields, each field
                                     // followed by a tab, and the line ends with \r\n. The fields
                                     // come in a fixed order: id, Sun to Sat, then holiday types 1
