@@ -631,10 +631,10 @@ namespace OBMEVAN.Access
                                 model.loop_by_year = Convert.ToInt32(m_holiday.Rows[m]["Loop"]);
                             }
                         }
-                        model.holiday_name = getHodidaysTime(str);
+                        model.holiday_name = getHolidaysTime(str);
                         model.holiday_type = Convert.ToInt32(list[c]);
-                        model.start_date = Convert.ToDateTime(getHodidaysTime(str));
-                        model.end_date = Convert.ToDateTime(getHodidaysTime(endtime));
+                        model.start_date = Convert.ToDateTime(getHolidaysTime(str));
+                        model.end_date = Convert.ToDateTime(getHolidaysTime(endtime));
                         // When records of the holiday's type already exist, the id, name and
                         // creator of the last one are copied onto the model, and that record is
                         // overwritten.
@@ -672,7 +672,7 @@ namespace OBMEVAN.Access
         /// The value "0" is replaced by "20120101". Any other string shorter than 8 characters
         /// throws.
         /// </summary>
-        private string getHodidaysTime(string data)
+        private string getHolidaysTime(string data)
         {
             if (data == "0")
             {

@@ -79,13 +79,13 @@ namespace OBMEVAN.Access
 
             // Every table gets its columns here, before any import writes rows by column name. A
             // missing column would throw when a row is filled.
-            InitDataTableZUserSet();
+            InitLocalUserTable();
             InitBrowDataTable();
             InitUserSet();
             InitAttLogtable();
             InitHolidayTable();
             InitTemplatetable();
-            InitTimezoineTable();
+            InitTimezoneTable();
             InitUserauthorize();
             InitFaceTable();
             scanUDisk();
@@ -97,7 +97,7 @@ namespace OBMEVAN.Access
             OBMEVAN.ConfigManager.SysInfos.IsOwerControlPermission(OBMEVAN.ConfigManager.SysInfos.Personnel);
         }
 
-        private void InitDataTableZUserSet()
+        private void InitLocalUserTable()
         {
             m_datatable.Columns.Add("UID");
             m_datatable.Columns.Add("PIN");
@@ -228,7 +228,7 @@ namespace OBMEVAN.Access
             m_FaceTable.Columns.Add("Face");
         }
 
-        private void InitTimezoineTable()
+        private void InitTimezoneTable()
         {
             m_TimezoneTable.Columns.Add("TimezoneId");
             m_TimezoneTable.Columns.Add("SunTime1");
@@ -853,7 +853,7 @@ namespace OBMEVAN.Access
         #endregion
 
         #region deleteFilesInFolder
-        private bool isExsitFloder(FileSystemInfo info)
+        private bool isExistFolder(FileSystemInfo info)
         {
             return info.Exists;
         }
