@@ -494,7 +494,7 @@ namespace OBMEVAN.Access
         {
             int UserId;
             string pin;
-            FaceTemp state;
+            FaceTemp face;
             List<FaceTemp> faceTempList;
             List<FaceTemp> lstUser_ToImp = new List<FaceTemp>();
 
@@ -503,8 +503,8 @@ namespace OBMEVAN.Access
             UDiskBll.ImportFaceTemplate(out faceTempList);
             for (int k = 0; k < faceTempList.Count; k++)
             {
-                state = faceTempList[k];
-                UserId = state.UserId;
+                face = faceTempList[k];
+                UserId = face.UserId;
                 // This first pass keys faces by the badge number found through the user id.
                 // Unknown ids share the "0" bucket.
                 if (dicUID_Pin_Std.ContainsKey(UserId))
@@ -512,33 +512,33 @@ namespace OBMEVAN.Access
                 else
                     pin = "0";
 
-                Dictionary<string, Dictionary<int, FaceTemp>> levelDicfaceTempby1of2;
-                Dictionary<int, FaceTemp> levelDicfaceTempby2of2;
+                Dictionary<string, Dictionary<int, FaceTemp>> facesByPin;
+                Dictionary<int, FaceTemp> facesById;
 
-                if (state.FaceType == 1)
+                if (face.FaceType == 1)
                 {
-                    levelDicfaceTempby1of2 = STDdicPin_dicFaceId_Face;
+                    facesByPin = STDdicPin_dicFaceId_Face;
                 }
                 else {
-                    levelDicfaceTempby1of2 = PullDicPin_dicFaceId_Face;
+                    facesByPin = PullDicPin_dicFaceId_Face;
                 }
 
-                if (!levelDicfaceTempby1of2.ContainsKey(pin))
+                if (!facesByPin.ContainsKey(pin))
                 {
                     Dictionary<int, FaceTemp> dic1 = new Dictionary<int, FaceTemp>();
-                    dic1.Add(state.FaceId, state);
-                    levelDicfaceTempby1of2.Add(pin, dic1);
+                    dic1.Add(face.FaceId, face);
+                    facesByPin.Add(pin, dic1);
                 }
                 else
                 {
-                    levelDicfaceTempby2of2 = levelDicfaceTempby1of2[pin];
-                    if (!levelDicfaceTempby2of2.ContainsKey(state.FaceId))
+                    facesById = facesByPin[pin];
+                    if (!facesById.ContainsKey(face.FaceId))
                     {
-                        levelDicfaceTempby2of2.Add(state.FaceId, state);
+                        facesById.Add(face.FaceId, face);
                     }
                     else
                     {
-                        levelDicfaceTempby2of2[state.FaceId] = state;
+                        facesById[face.FaceId] = face;
                     }
                 }
             }
@@ -549,38 +549,38 @@ namespace OBMEVAN.Access
             // keys.
             for (int k = 0; k < lstUser_ToImp.Count; k++)
             {
-                state = lstUser_ToImp[k];
-                UserId = state.UserId;
-                pin = state.Pin.ToString();
+                face = lstUser_ToImp[k];
+                UserId = face.UserId;
+                pin = face.Pin.ToString();
 
-                Dictionary<string, Dictionary<int, FaceTemp>> levelDicfaceTempby1of2;
-                Dictionary<int, FaceTemp> levelDicfaceTempby2of2;
+                Dictionary<string, Dictionary<int, FaceTemp>> facesByPin;
+                Dictionary<int, FaceTemp> facesById;
 
-                if (state.FaceType == 1)
+                if (face.FaceType == 1)
                 {
-                    levelDicfaceTempby1of2 = STDdicPin_dicFaceId_Face;
+                    facesByPin = STDdicPin_dicFaceId_Face;
                 }
                 else {
-                    levelDicfaceTempby1of2 = PullDicPin_dicFaceId_Face;
+                    facesByPin = PullDicPin_dicFaceId_Face;
                 }
           
 
-                if (!levelDicfaceTempby1of2.ContainsKey(pin))
+                if (!facesByPin.ContainsKey(pin))
                 {
                     Dictionary<int, FaceTemp> dic1 = new Dictionary<int, FaceTemp>();
-                    dic1.Add(state.FaceId , state);
-                    levelDicfaceTempby1of2.Add(pin, dic1);
+                    dic1.Add(face.FaceId , face);
+                    facesByPin.Add(pin, dic1);
                 }
                 else
                 {
-                    levelDicfaceTempby2of2 = levelDicfaceTempby1of2[pin];
-                    if (!levelDicfaceTempby2of2.ContainsKey(state.FaceId))
+                    facesById = facesByPin[pin];
+                    if (!facesById.ContainsKey(face.FaceId))
                     {
-                        levelDicfaceTempby2of2.Add(state.FaceId, state);
+                        facesById.Add(face.FaceId, face);
                     }
                     else
                     {
-                        levelDicfaceTempby2of2[state.FaceId] = state;
+                        facesById[face.FaceId] = face;
                     }
                 }
             }
