@@ -763,47 +763,46 @@ namespace OBMEVAN.Access
         /// </summary>
         private string pwdDecode(string pass)
         {
-            string go = "";
+            string decoded = "";
             if (pass != "" && pass != null)
             {
 
                 int i = 0;
-                char[] s = pass.ToCharArray();
-                ArrayList ss = new ArrayList();
-                for (int k = 0; k < s.Length; k++)
+                char[] chars = pass.ToCharArray();
+                ArrayList kept = new ArrayList();
+                for (int k = 0; k < chars.Length; k++)
                 {
                     // NUL characters are dropped before unpacking. The output array is still sized
                     // from the full input length, so the unused slots stay '\0' and are trimmed at
                     // the end.
-                    if (Convert.ToChar(s[k]) != 0)
+                    if (Convert.ToChar(chars[k]) != 0)
                     {
-                        ss.Add(s[k]);
+                        kept.Add(chars[k]);
                     }
                 }
-                i = s.Length * 2;
-                char[] a = new char[i];
-                for (int j = 0; j < ss.Count; j++)
+                i = chars.Length * 2;
+                char[] digits = new char[i];
+                for (int j = 0; j < kept.Count; j++)
                 {
-                    char c = Convert.ToChar(ss[j]);
+                    char c = Convert.ToChar(kept[j]);
                     int ic = (int)c;
                     // 48 is the code of '0', so a nibble n turns into the digit character n.
                     int bit = 48;
-                    int hight = 0;
 
-                    hight = ic >> 4;
-                    hight += bit;
-                    a[j * 2 + 1] = Convert.ToChar(hight);
-                    int n = hight - bit;
+                    int high = ic >> 4;
+                    high += bit;
+                    digits[j * 2 + 1] = Convert.ToChar(high);
+                    int n = high - bit;
                     n = n << 4;
                     int low = ic - n + bit;
-                    a[j * 2] = Convert.ToChar(low);
+                    digits[j * 2] = Convert.ToChar(low);
                 }
-                for (int l = 0; l < a.Length; l++)
+                for (int l = 0; l < digits.Length; l++)
                 {
-                    go += a[l];
+                    decoded += digits[l];
                 }
             }
-            return go.Trim('\0');
+            return decoded.Trim('\0');
         }
 
         /// <summary>
