@@ -278,8 +278,7 @@ namespace OBMEVAN.Access
         /// </summary>
         private void BindUserData()
         {
-            DataSet DataSource = null;
-            DataSource = userBll.GetAllList();
+            DataSet DataSource = userBll.GetAllList();
             if (DataSource != null)
             {
                 if (DataSource.Tables[0].Rows.Count > 0)
@@ -288,10 +287,10 @@ namespace OBMEVAN.Access
                     for (int i = 0; i < table.Rows.Count; i++)
                     {
                         DataRow dr = m_datatable.NewRow();
-                        dr[1] = (Object)table.Rows[i]["Badgenumber"].ToString();
-                        dr[0] = (Object)table.Rows[i]["USERID"].ToString();
-                        dr[2] = (Object)table.Rows[i]["name"].ToString();
-                        dr[3] = (Object)table.Rows[i]["cardno"].ToString();
+                        dr[1] = table.Rows[i]["Badgenumber"].ToString();
+                        dr[0] = table.Rows[i]["USERID"].ToString();
+                        dr[2] = table.Rows[i]["name"].ToString();
+                        dr[3] = table.Rows[i]["cardno"].ToString();
                         // An empty or "0" start date is stored as the text "0" instead of a
                         // formatted time. Any other value is cast to DateTime, so it must come
                         // back from the database as a DateTime.
@@ -301,7 +300,7 @@ namespace OBMEVAN.Access
                         }
                         else
                         {
-                            dr[4] = (Object)"0";
+                            dr[4] = "0";
                         }
                         if (table.Rows[i]["acc_enddate"].ToString() != "" && table.Rows[i]["acc_enddate"].ToString() != "0")
                         {
@@ -309,20 +308,20 @@ namespace OBMEVAN.Access
                         }
                         else
                         {
-                            dr[5] = (Object)"0";
+                            dr[5] = "0";
                         }
-                        dr[6] = (Object)0;
-                        dr[7] = (Object)table.Rows[i]["AccGroup"].ToString();
+                        dr[6] = 0;
+                        dr[7] = table.Rows[i]["AccGroup"].ToString();
                         // An empty or "0" access group falls back to group 1, so every row carries
                         // a usable group.
                         if (dr[7].ToString() == "" || dr[7].ToString() == "0")
                         {
-                            dr[7] = (Object)"1";
+                            dr[7] = "1";
                         }
-                        dr[8] = (Object)table.Rows[i]["password"].ToString();
-                        dr[9] = (Object)setZero(table.Rows[i]["privilege"].ToString());
-                        dr[10] = (Object)0;
-                        dr[11] = (Object)setZero(table.Rows[i]["TimeZones"].ToString());
+                        dr[8] = table.Rows[i]["password"].ToString();
+                        dr[9] = setZero(table.Rows[i]["privilege"].ToString());
+                        dr[10] = 0;
+                        dr[11] = setZero(table.Rows[i]["TimeZones"].ToString());
                         m_datatable.Rows.Add(dr);
                     }
                 }
