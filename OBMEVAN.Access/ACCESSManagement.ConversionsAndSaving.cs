@@ -259,29 +259,29 @@ namespace OBMEVAN.Access
                     // skipped, which assumes the text ends with a newline. An empty decoded string
                     // adds no rows at all.
                     string[] strLine = str.Split('\n');
-                    string[] a = strLine[0].Split(',');
-                    // A data line with more fields than the header has makes a[j] go out of range
+                    string[] columnNames = strLine[0].Split(',');
+                    // A line with more fields than the header makes columnNames[j] go out of range
                     // and throws, because nothing in this loop catches it.
                     for (int i = 1; i < strLine.Length - 1; i++)
                     {
                         DataRow dr = table.NewRow();
-                        string[] str1 = strLine[i].Split(',');
-                        for (int j = 0; j < str1.Length; j++)
+                        string[] fields = strLine[i].Split(',');
+                        for (int j = 0; j < fields.Length; j++)
                         {
-                            string b = a[j];
+                            string columnName = columnNames[j];
                             // Trailing text from '\r' onward is cut from a header name, because
                             // splitting on '\n' leaves the '\r' of a CRLF line end on the last
                             // column name. The cut only happens when '\r' is not the first
                             // character.
-                            if (a[j].IndexOf('\r') > 0) { b = a[j].Substring(0, a[j].IndexOf('\r')); }
-                            string str2 = str1[j];
+                            if (columnNames[j].IndexOf('\r') > 0) { columnName = columnNames[j].Substring(0, columnNames[j].IndexOf('\r')); }
+                            string value = fields[j];
                             // Only passwords shorter than 6 characters are passed through
                             // pwdDecode. Longer values are stored exactly as read.
-                            if (key == "user" && b == "Password" && str2.Length < 6)
+                            if (key == "user" && columnName == "Password" && value.Length < 6)
                             {
-                                str2 = pwdDecode(str2);
+                                value = pwdDecode(value);
                             }
-                            dr[b] = str2.Trim();
+                            dr[columnName] = value.Trim();
                         }
                         if (key == "templatev10" || key == "template")
                         {
