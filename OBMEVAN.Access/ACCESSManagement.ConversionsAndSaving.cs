@@ -399,14 +399,14 @@ namespace OBMEVAN.Access
                                 string[] str = list[i].ToString().Split('+');
                                 if (str[0] == m_template.Rows[j]["Pin"].ToString() && devnum == str[1])
                                 {
-                                    Template m_Template = new Template();
-                                    m_Template.Pin = m_template.Rows[j]["Pin"].ToString();
+                                    Template template = new Template();
+                                    template.Pin = m_template.Rows[j]["Pin"].ToString();
                                     if (isFp10)
                                     {
                                         if (m_template.Rows[j]["Template"].ToString() != "")
                                         {
                                             byte[] param = Convert.FromBase64String(m_template.Rows[j]["Template"].ToString());
-                                            m_Template.TEMPLATE4 = param;
+                                            template.TEMPLATE4 = param;
                                         }
                                     }
                                     else if (m_template.Rows.Count > j)
@@ -414,37 +414,37 @@ namespace OBMEVAN.Access
                                         if (m_template.Rows[j]["Template"].ToString() != "")
                                         {
                                             byte[] param = Convert.FromBase64String(m_template.Rows[j]["Template"].ToString());
-                                            m_Template.TEMPLATE3 = param;
+                                            template.TEMPLATE3 = param;
                                         }
                                     }
-                                    m_Template.Valid = Convert.ToInt32(m_template.Rows[j]["Valid"]);
-                                    m_Template.FINGERID = Convert.ToInt32(m_template.Rows[j]["FingerID"]);
+                                    template.Valid = Convert.ToInt32(m_template.Rows[j]["Valid"]);
+                                    template.FINGERID = Convert.ToInt32(m_template.Rows[j]["FingerID"]);
                                     // A template is only stored when its Pin already resolves to a
                                     // user with an id greater than 0. Templates for unknown users
                                     // are skipped without any message.
-                                    int UID = userBll.GetUserID(m_Template.Pin);
+                                    int UID = userBll.GetUserID(template.Pin);
                                     if (UID > 0)
                                     {
-                                        m_Template.USERID = UID;
+                                        template.USERID = UID;
                                         List<Template> tlist = templateBll.GetModelList(UID.ToString());
                                         int choice = 0;
                                         if (tlist.Count > 0)
                                         {
                                             for (int m = 0; m < tlist.Count; m++)
                                             {
-                                                Template m_model = tlist[m];
+                                                Template stored = tlist[m];
                                                 // When a stored template for the same user and
                                                 // finger exists, its row is updated. The template
                                                 // slot of the other version is copied from the
                                                 // stored row so that this update does not clear it.
-                                                if (m_model.USERID == m_Template.USERID && m_model.FINGERID == m_Template.FINGERID)
+                                                if (stored.USERID == template.USERID && stored.FINGERID == template.FINGERID)
                                                 {
-                                                    m_Template.TEMPLATEID = m_model.TEMPLATEID;
+                                                    template.TEMPLATEID = stored.TEMPLATEID;
                                                     if (isFp10)
-                                                        m_Template.TEMPLATE3 = m_model.TEMPLATE3;
+                                                        template.TEMPLATE3 = stored.TEMPLATE3;
                                                     else
-                                                        m_Template.TEMPLATE4 = m_model.TEMPLATE4;
-                                                    templateBll.Update(m_Template);
+                                                        template.TEMPLATE4 = stored.TEMPLATE4;
+                                                    templateBll.Update(template);
                                                     choice = 1;
                                                     break;
                                                 }
@@ -452,8 +452,8 @@ namespace OBMEVAN.Access
                                         }
                                         if (choice == 0)
                                         {
-                                            m_Template.USERID = UID;
-                                            templateBll.Add(m_Template);
+                                            template.USERID = UID;
+                                            templateBll.Add(template);
                                         }
                                     }
                                 }
