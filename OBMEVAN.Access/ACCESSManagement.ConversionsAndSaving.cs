@@ -143,22 +143,22 @@ namespace OBMEVAN.Access
             if (DT.ToString() != "")
             {
                 string year = "";
-                string mouth = "";
+                string month = "";
                 string day = "";
                 int mY = DT.Year;
                 year = mY.ToString();
                 int iM = DT.Month;
-                mouth = iM.ToString();
-                if (mouth.Length == 1)
+                month = iM.ToString();
+                if (month.Length == 1)
                 {
-                    mouth = "0" + mouth;
+                    month = "0" + month;
                 }
                 day = DT.Day.ToString();
                 if (day.Length == 1)
                 {
                     day = "0" + day;
                 }
-                result = (year + mouth + day);
+                result = (year + month + day);
             }
             else result = "0";
             return result;
@@ -201,12 +201,12 @@ namespace OBMEVAN.Access
             if (DT.ToString() != "")
             {
                 string year = "";
-                string mouth = "";
+                string month = "";
                 string day = "";
                 year = DT.Substring(0, 4);
-                mouth = DT.Substring(4, 2);
+                month = DT.Substring(4, 2);
                 day = DT.Substring(6, 2);
-                result = Convert.ToDateTime(year + "/" + mouth + "/" + day);
+                result = Convert.ToDateTime(year + "/" + month + "/" + day);
             }
             return result;
         }
