@@ -692,10 +692,10 @@ namespace OBMEVAN.Access
             string TimeRange = DateTime.Now.ToString("yyyy/MM/dd");
             if (num > 10000)
             {
-                int ItemTime1 = (num >> 16);
-                int a1 = ItemTime1 / 100;
-                int b2 = ItemTime1 % 100;
-                TimeRange = a1 + ":" + b2;
+                int startTime = (num >> 16);
+                int hours = startTime / 100;
+                int minutes = startTime % 100;
+                TimeRange = hours + ":" + minutes;
             }
             return Convert.ToDateTime(TimeRange);
         }
@@ -710,17 +710,17 @@ namespace OBMEVAN.Access
             string TimeRange = DateTime.Now.ToString("yyyy/MM/dd");
             if (num > 0 && num < 10000)
             {
-                int a = num / 100;
-                int b = num % 100;
-                TimeRange = a + ":" + b;
+                int hours = num / 100;
+                int minutes = num % 100;
+                TimeRange = hours + ":" + minutes;
             }
             if (num > 10000)
             {
-                int ItemTime2 = (num >> 16);
-                int ItemTime = num - (ItemTime2 << 16);
-                int a2 = ItemTime / 100;
-                int b1 = ItemTime % 100;
-                TimeRange = a2 + ":" + b1;
+                int startTime = (num >> 16);
+                int endTime = num - (startTime << 16);
+                int hours = endTime / 100;
+                int minutes = endTime % 100;
+                TimeRange = hours + ":" + minutes;
             }
             return Convert.ToDateTime(TimeRange);
         }
