@@ -611,17 +611,17 @@ namespace OBMEVAN.Access
                     {
 
                         AccHolidays model = new AccHolidays();
-                        string str = "", endtime = "";
-                        int num = 0;
+                        string starttime = "", endtime = "";
+                        int matched = 0;
                         for (int m = 0; m < m_holiday.Rows.Count; m++)
                         {
                             if (list[c].ToString() == m_holiday.Rows[m]["HolidayType"].ToString())
                             {
-                                if (num == 0)
+                                if (matched == 0)
                                 {
-                                    str = m_holiday.Rows[m]["Holiday"].ToString();
+                                    starttime = m_holiday.Rows[m]["Holiday"].ToString();
                                     endtime = m_holiday.Rows[m]["Holiday"].ToString();
-                                    num++;
+                                    matched++;
                                 }
                                 else
                                 {
@@ -631,9 +631,9 @@ namespace OBMEVAN.Access
                                 model.loop_by_year = Convert.ToInt32(m_holiday.Rows[m]["Loop"]);
                             }
                         }
-                        model.holiday_name = getHolidaysTime(str);
+                        model.holiday_name = getHolidaysTime(starttime);
                         model.holiday_type = Convert.ToInt32(list[c]);
-                        model.start_date = Convert.ToDateTime(getHolidaysTime(str));
+                        model.start_date = Convert.ToDateTime(getHolidaysTime(starttime));
                         model.end_date = Convert.ToDateTime(getHolidaysTime(endtime));
                         // When records of the holiday's type already exist, the id, name and
                         // creator of the last one are copied onto the model, and that record is
