@@ -318,12 +318,12 @@ namespace OBMEVAN.Access
                     {
                         for (int j = 0; j < m_user.Rows.Count; j++)
                         {
-                            // Each list entry must contain at least one '+'. Without one, str[1]
+                            // Each list entry must contain at least one '+'. Without one, parts[1]
                             // throws, the catch turns that into a return of 0, and the rest of the
                             // import is skipped.
-                            string[] str = list[i].ToString().Split('+');
-                            string temp_pin = (m_user.Rows[j]["PIN2"].ToString() == "" ? m_user.Rows[j]["PIN"].ToString() : m_user.Rows[j]["PIN2"].ToString());
-                            if (str[0] == temp_pin && str[1] == devnum)
+                            string[] parts = list[i].ToString().Split('+');
+                            string pin = (m_user.Rows[j]["PIN2"].ToString() == "" ? m_user.Rows[j]["PIN"].ToString() : m_user.Rows[j]["PIN2"].ToString());
+                            if (parts[0] == pin && parts[1] == devnum)
                             {
                                 UserInfo m_UserInfo = new UserInfo();
                                 // A card number of "0" counts as no card, so CardNo keeps whatever
@@ -396,8 +396,8 @@ namespace OBMEVAN.Access
                         {
                             for (int j = 0; j < m_template.Rows.Count; j++)
                             {
-                                string[] str = list[i].ToString().Split('+');
-                                if (str[0] == m_template.Rows[j]["Pin"].ToString() && devnum == str[1])
+                                string[] parts = list[i].ToString().Split('+');
+                                if (parts[0] == m_template.Rows[j]["Pin"].ToString() && devnum == parts[1])
                                 {
                                     Template template = new Template();
                                     template.Pin = m_template.Rows[j]["Pin"].ToString();
