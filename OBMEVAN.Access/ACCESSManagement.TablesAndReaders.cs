@@ -495,7 +495,7 @@ namespace OBMEVAN.Access
             string pin;
             FaceTemp face;
             List<FaceTemp> faceTempList;
-            List<FaceTemp> lstUser_ToImp = new List<FaceTemp>();
+            List<FaceTemp> facesToImport = new List<FaceTemp>();
 
             dicUID_FaceTemp = new Dictionary<string, Dictionary<int, FaceTemp>>();
             OBMEVAN.Data.BLL.UDisk.UDiskBll UDiskBll = new OBMEVAN.Data.BLL.UDisk.UDiskBll(SDKType.ZEMSDK_1_In_3);
@@ -542,13 +542,13 @@ namespace OBMEVAN.Access
                 }
             }
 
-            lstUser_ToImp.AddRange(faceTempList);
+            facesToImport.AddRange(faceTempList);
             // This second pass files the same records again, this time keyed by the template's own
             // Pin. When Pin differs from the badge number found above, a face appears under both
             // keys.
-            for (int k = 0; k < lstUser_ToImp.Count; k++)
+            for (int k = 0; k < facesToImport.Count; k++)
             {
-                face = lstUser_ToImp[k];
+                face = facesToImport[k];
                 UserId = face.UserId;
                 pin = face.Pin.ToString();
 
