@@ -364,7 +364,7 @@ namespace OBMEVAN.Access
 
         private void buttonX3_Click(object sender, EventArgs e)
         {
-            if (SysDialogs.ShowQueseMessage(ShowMsgInfos.GetInfo("SIsDeleteData", "确定要删除选定的记录?"),
+            if (SysDialogs.ShowQuestionMessage(ShowMsgInfos.GetInfo("SIsDeleteData", "确定要删除选定的记录?"),
                                             MessageBoxButtons.YesNo) == DialogResult.Yes)
             {
                 gridView3.DeleteSelectedRows();
@@ -375,7 +375,7 @@ namespace OBMEVAN.Access
 
         #region 导出Btn
 
-        private void buttonX2_Click(object sender, EventArgs e)
+        private void btx_Daochu_Click(object sender, EventArgs e)
         {
             // Seconds are not zero-padded, so the name is 13 or 14 characters long.
             var filename = DateTime.Now.Year + DateTime.Now.Month.ToString("00") + DateTime.Now.Day.ToString("00") +

@@ -130,7 +130,7 @@ namespace OBMEVAN.Access
             this.buttonX1.Name = "buttonX1";
             this.buttonX1.Size = new System.Drawing.Size(100, 28);
             this.buttonX1.Text = "删除";
-            this.buttonX1.Click += new System.EventHandler(this.btnX4_Click);
+            this.buttonX1.Click += new System.EventHandler(this.buttonX1_Click);
             // label6
             this.label6.AutoSize = true;
             this.label6.Location = new System.Drawing.Point(350, 15);
@@ -362,13 +362,13 @@ namespace OBMEVAN.Access
             this.buttonX2.Name = "buttonX2";
             this.buttonX2.Size = new System.Drawing.Size(100, 28);
             this.buttonX2.Text = "导出到U盘";
-            this.buttonX2.Click += new System.EventHandler(this.btn_Next_Click);
+            this.buttonX2.Click += new System.EventHandler(this.buttonX2_Click);
             // btnX2
             this.btnX2.Location = new System.Drawing.Point(540, 8);
             this.btnX2.Name = "btnX2";
             this.btnX2.Size = new System.Drawing.Size(100, 28);
             this.btnX2.Text = "导出名单";
-            this.btnX2.Click += new System.EventHandler(this.btnX2_Click_1);
+            this.btnX2.Click += new System.EventHandler(this.btnX2_Click);
             //
             // Tab 3: attendance logs read from the U disk
             //
@@ -400,7 +400,7 @@ namespace OBMEVAN.Access
             this.btx_Daochu.Name = "btx_Daochu";
             this.btx_Daochu.Size = new System.Drawing.Size(100, 28);
             this.btx_Daochu.Text = "导出";
-            this.btx_Daochu.Click += new System.EventHandler(this.buttonX2_Click);
+            this.btx_Daochu.Click += new System.EventHandler(this.btx_Daochu_Click);
             // panelEx5
             this.panelEx5.Dock = System.Windows.Forms.DockStyle.Fill;
             this.panelEx5.Name = "panelEx5";

@@ -432,7 +432,7 @@ namespace OBMEVAN.Access
             }
         }
 
-        private void btnX4_Click(object sender, EventArgs e)
+        private void buttonX1_Click(object sender, EventArgs e)
         {
             try
             {
@@ -440,7 +440,7 @@ namespace OBMEVAN.Access
                 // Only the first checked index is range-checked before asking for confirmation.
                 if (intRows != null && intRows.Length > 0 && intRows[0] >= 0 && intRows[0] < m_datatable.Rows.Count)
                 {
-                    if (OBMEVAN.Utils.SysDialogs.ShowQueseMessage(ShowMsgInfos.GetInfo("SIsDeleteData", "确定要删除选定的记录?"), MessageBoxButtons.YesNo) == DialogResult.Yes)
+                    if (OBMEVAN.Utils.SysDialogs.ShowQuestionMessage(ShowMsgInfos.GetInfo("SIsDeleteData", "确定要删除选定的记录?"), MessageBoxButtons.YesNo) == DialogResult.Yes)
                     {
                         for (int i = 0; i < intRows.Length; i++)
                         {
@@ -472,14 +472,14 @@ namespace OBMEVAN.Access
                 string upath = "";
                 // The data source is the first removable drive whose letter is not A.
                 DriveInfo[] drives = DriveInfo.GetDrives();
-                // All tables are cleared first, so each import starts from empty data. dataSoures
+                // All tables are cleared first, so each import starts from empty data. dataSource
                 // takes m_userData's column layout without its rows.
                 m_userData.Clear();
                 m_Templatetable.Clear();
                 holidayTable.Clear();
                 m_TimezoneTable.Clear();
                 m_Userauthorize.Clear();
-                dataSoures = m_userData.Copy();
+                dataSource = m_userData.Copy();
                 foreach (DriveInfo drive in drives)
                 {
                     if (drive.DriveType == DriveType.Removable && (!drive.Name.Substring(0, 1).Equals("A")))
@@ -497,7 +497,7 @@ namespace OBMEVAN.Access
                 List<FileSystemInfo> filelist = ListFolderFiles(new DirectoryInfo(upath));
                 m_wait.ShowEx();
 
-                hashUpadate.Clear();
+                hashUpdate.Clear();
                 dev_list.Clear();
                 for (int i = 0; i < filelist.Count; i++)
                 {
@@ -545,7 +545,7 @@ namespace OBMEVAN.Access
                         continue;
                     }
                     // Each device gets its own copies of the empty tables, so the tables stored in
-                    // hashUpadate do not share rows across devices.
+                    // hashUpdate do not share rows across devices.
                     DataTable userTable = new DataTable();
                     userTable = m_userData.Copy();
 
@@ -579,7 +579,7 @@ namespace OBMEVAN.Access
                                 // Entries are keyed "serial_kind". btnX3_Click later splits on '_'
                                 // to recover both parts. A second folder of the same serial
                                 // replaces the first one's table.
-                                hashUpadate[sn + "_user"] = userTable;
+                                hashUpdate[sn + "_user"] = userTable;
                                 m_wait.ShowInfos(ShowMsgInfos.GetInfo("uImportUserFinish", "用户导入完成") + "(" + sn + ")");
                             }
                             else
@@ -592,7 +592,7 @@ namespace OBMEVAN.Access
                             isTemplatedata = GetUData(path, templateTable, "template");
                             if (isTemplatedata > 0)
                             {
-                                hashUpadate[sn + "_template"] = templateTable;//只加载有效数据
+                                hashUpdate[sn + "_template"] = templateTable;//只加载有效数据
                                 m_wait.ShowInfos(ShowMsgInfos.GetInfo("uImportTemplateFinish", "指纹导入完成") + "(" + sn + ")");
                             }
                             else
@@ -605,7 +605,7 @@ namespace OBMEVAN.Access
                             isTemplatedata = GetUData(path, templateTable, "templatev10");
                             if (isTemplatedata > 0)
                             {
-                                hashUpadate[sn + "_templatev10"] = templateTable;//只加载有效数据
+                                hashUpdate[sn + "_templatev10"] = templateTable;//只加载有效数据
                                 m_wait.ShowInfos(ShowMsgInfos.GetInfo("uImportTemplateFinish", "指纹导入完成") + "(" + sn + ")");
                             }
                             else
@@ -618,7 +618,7 @@ namespace OBMEVAN.Access
                             isholidaydata = GetUData(path, deviceHolidayTable, "holiday");
                             if (isholidaydata > 0)
                             {
-                                hashUpadate[sn + "_holiday"] = deviceHolidayTable;
+                                hashUpdate[sn + "_holiday"] = deviceHolidayTable;
                                 m_wait.ShowInfos(ShowMsgInfos.GetInfo("uImportHolidayFinish", "节假日导入完成") + "(" + sn + ")");
                             }
                             else
@@ -631,7 +631,7 @@ namespace OBMEVAN.Access
                             int _isFaceData = GetUData(path, FaceTable, "face");
                             if (_isFaceData > 0)
                             {
-                                hashUpadate[sn + "_face"] = FaceTable;
+                                hashUpdate[sn + "_face"] = FaceTable;
                             }
                         }
                     }
@@ -689,7 +689,7 @@ namespace OBMEVAN.Access
                     {
                         foreach (DataRow dr in userTable.Rows)
                         {
-                            DataRow drr = dataSoures.NewRow();
+                            DataRow drr = dataSource.NewRow();
                             drr["UID"] = dr["UID"];
                             drr["PIN"] = dr["PIN"];
                             // When PIN2 is blank, PIN is used in its place.
@@ -710,13 +710,13 @@ namespace OBMEVAN.Access
                             drr["FaceCount"] = dr["FaceCount"].ToString() == "" ? 0 : dr["FaceCount"];
                             drr["gCDeviceType"] = dr["gCDeviceType"];
                             drr["FileType"] = ".U";
-                            dataSoures.Rows.Add(drr);
+                            dataSource.Rows.Add(drr);
                         }
                     }
                     #endregion
 
                 }
-                StartImport(dataSoures);
+                StartImport(dataSource);
                 m_wait.ShowProgress(100);
                 m_wait.HideEx();
                 btnX3.Enabled = true;
@@ -727,7 +727,7 @@ namespace OBMEVAN.Access
                 MessageBox.Show(ex.ToString());
             }
             // The grid is bound even after a failure, so it shows whatever rows were gathered.
-            grd_view.DataSource = dataSoures;
+            grd_view.DataSource = dataSource;
         }
 
         //导入到软件
@@ -775,11 +775,11 @@ namespace OBMEVAN.Access
             }
             else
             {
-                if (hashUpadate.Count > 0)
+                if (hashUpdate.Count > 0)
                 {
                     //首先保存用户数据 userTable
                     #region 用户
-                    foreach (System.Collections.DictionaryEntry de in hashUpadate)
+                    foreach (System.Collections.DictionaryEntry de in hashUpdate)
                     {
                         string key = de.Key.ToString();
                         string area = key.Split('_')[1];
@@ -800,7 +800,7 @@ namespace OBMEVAN.Access
                     #endregion
 
                     #region 指纹
-                    foreach (System.Collections.DictionaryEntry de in hashUpadate)
+                    foreach (System.Collections.DictionaryEntry de in hashUpdate)
                     {
                         string key = de.Key.ToString();
                         string area = key.Split('_')[1];

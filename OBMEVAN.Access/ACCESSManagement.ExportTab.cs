@@ -358,7 +358,7 @@ namespace OBMEVAN.Access
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void btn_Next_Click(object sender, EventArgs e)
+        private void buttonX2_Click(object sender, EventArgs e)
         {
             string drive = "";
 
@@ -628,7 +628,7 @@ namespace OBMEVAN.Access
             }
         }
 
-        private void btnX2_Click_1(object sender, EventArgs e)
+        private void btnX2_Click(object sender, EventArgs e)
         {
             string strFileName = DateTime.Now.Year + DateTime.Now.Month.ToString("00") + DateTime.Now.Day.ToString("00") + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second;
             DevExpressHelper.OutData(this.grd_brow, strFileName);

@@ -49,10 +49,10 @@ namespace OBMEVAN.Access
         DataTable holidayTable = new DataTable();
         DataTable m_FaceTable = new DataTable();
 
-        DataTable dataSoures = new DataTable();
+        DataTable dataSource = new DataTable();
 
         Hashtable hashlist = new Hashtable();
-        Hashtable hashUpadate = new Hashtable();
+        Hashtable hashUpdate = new Hashtable();
 
         List<string> dev_list = new List<string>();
 
@@ -649,13 +649,13 @@ namespace OBMEVAN.Access
                 DataTable table = m_userData.Copy();
                 ImportUser(FpVersion, isTFT, out dicPin_User_Imported,table);
                 // Hashtable.Add throws when the key already exists. A second run before
-                // hashUpadate is cleared therefore ends in the catch, which shows the error, and no
+                // hashUpdate is cleared therefore ends in the catch, which shows the error, and no
                 // rows are added.
-                hashUpadate.Add("_user", table);
+                hashUpdate.Add("_user", table);
 
                 table = m_Templatetable.Copy();
                 ImportTemplate(FpVersionOut, out dicPin_dicFingerId_FP,table);
-                hashUpadate.Add("_template", table);
+                hashUpdate.Add("_template", table);
 
                 // Both face maps are replaced before the face import, so faces from an earlier run
                 // are never counted.

@@ -16,9 +16,9 @@ namespace OBMEVAN.Utils
         }
 
         /// <summary>
-        /// Asks a question ("Quese" as the callers spell it) and answers the button pressed.
+        /// Asks a question and answers the button pressed.
         /// </summary>
-        public static DialogResult ShowQueseMessage(string message, MessageBoxButtons buttons)
+        public static DialogResult ShowQuestionMessage(string message, MessageBoxButtons buttons)
         {
             return MessageBox.Show(message, ShowMsgInfos.GetInfo("SysDialogsQuestion", "提示"), buttons, MessageBoxIcon.Question);
         }

@@ -111,11 +111,11 @@ namespace OBMEVAN.Tests
             WriteUDisk();
             string[] columns = { "PIN", "PIN2", "Name", "CardNo", "SuperAuthorize", "FaceCount", "DivceNume", "gCDeviceType", "FileType" };
             f.Click("btnX1");
-            string[] first = Rows(f.Get<DataTable>("dataSoures"), columns);
+            string[] first = Rows(f.Get<DataTable>("dataSource"), columns);
             // The first read leaves no file open, so a second one lists the same rows.
             f.Click("btnX1");
 
-            DataTable review = f.Get<DataTable>("dataSoures");
+            DataTable review = f.Get<DataTable>("dataSource");
             Assert.Same(review, f.Get<GridControl>("grd_view").DataSource);
             Assert.Equal(first, Rows(review, columns));
             // The .u files have no PIN2, so the PIN stands in, and the ssrface7.u faces count in twelves;
@@ -136,7 +136,7 @@ namespace OBMEVAN.Tests
             std.ExportFingerPrint(new List<Template> { new Template { USERID = 7, FINGERID = 2, Valid = 1, TEMPLATE3 = new byte[] { 1, 2, 3, 4, 5, 6, 7 } } }, root, fp9);
             f.Click("btnX1");
             Assert.Equal(new[] { "7 1001 Ann  1 0  9.0 .DAT", "1001 1007 Dee  0 0  9.0 .DAT" },
-                Rows(f.Get<DataTable>("dataSoures"), columns).Where(r => r.EndsWith(".DAT")));
+                Rows(f.Get<DataTable>("dataSource"), columns).Where(r => r.EndsWith(".DAT")));
             Assert.Empty(f.Messages);
         }
 
@@ -145,7 +145,7 @@ namespace OBMEVAN.Tests
         {
             WriteUDisk();
             f.Run("btnX1_Click");
-            foreach (DataRow row in f.Get<DataTable>("dataSoures").Rows)
+            foreach (DataRow row in f.Get<DataTable>("dataSource").Rows)
                 row["Check"] = new[] { "1001 1 .U", "1005 3 .U", "1007  .DAT" }.Contains(row["PIN2"] + " " + row["DivceNume"] + " " + row["FileType"]);
             f.Click("btnX3");
 
@@ -159,7 +159,7 @@ namespace OBMEVAN.Tests
                 Db("select holiday_name, holiday_type, date(start_date) s, date(end_date) e, loop_by_year from acc_holidays order by id", "holiday_name", "holiday_type", "s", "e", "loop_by_year"));
             Assert.All(new[] { "用户保存完成", "指纹保存完成", "节假日保存完成" }, i => Assert.Contains(i, Infos));
 
-            foreach (DataRow row in f.Get<DataTable>("dataSoures").Rows)
+            foreach (DataRow row in f.Get<DataTable>("dataSource").Rows)
                 row["Check"] = false;
             f.Click("btnX3");
             Assert.Contains("请选择用户数据！", Assert.Single(f.Messages));
