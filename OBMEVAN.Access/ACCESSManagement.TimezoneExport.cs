@@ -47,7 +47,7 @@ namespace OBMEVAN.Access
                 DataSet ds_timezone = UDisk.GetTimezoneListALL();
                 if (ds_timezone != null && ds_timezone.Tables[0].Rows.Count > 0)
                 {
-                    string ActiveFlagSqlValue = "";
+                    string records = "";
                     // The file is opened only when there is at least one timezone row, so an empty
                     // source leaves no file behind.
                     fs = new FileStream(upath, FileMode.Create, FileAccess.Write);
@@ -72,106 +72,106 @@ namespace OBMEVAN.Access
                                     // come in a fixed order: id, Sun to Sat, then holiday types 1
                                     // to 3, with three periods each. That makes 1 + 7×3 + 3×3 = 31
                                     // fields per record.
-                                    ActiveFlagSqlValue += "TimezoneId="
+                                    records += "TimezoneId="
                                         + dt.Rows[i]["id"]
                                         + "\t";
                                     // Each period is a start/end pair from the row, passed through
                                     // DeviceHelper.ZKDateTimeConvert. Convert.ToDateTime throws on
                                     // DBNull, so every period column must hold a value, or the
                                     // whole method returns 0.
-                                    ActiveFlagSqlValue += "SunTime1="
+                                    records += "SunTime1="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["sunday_start1"]), Convert.ToDateTime(dt.Rows[i]["sunday_end1"]))
                                         + "\t";
-                                    ActiveFlagSqlValue += "SunTime2="
+                                    records += "SunTime2="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["sunday_start2"]), Convert.ToDateTime(dt.Rows[i]["sunday_end2"]))
                                         + "\t";
-                                    ActiveFlagSqlValue += "SunTime3="
+                                    records += "SunTime3="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["sunday_start3"]), Convert.ToDateTime(dt.Rows[i]["sunday_end3"]))
                                         + "\t";
-                                    ActiveFlagSqlValue += "MonTime1="
+                                    records += "MonTime1="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["monday_start1"]), Convert.ToDateTime(dt.Rows[i]["monday_end1"]))
                                         + "\t";
-                                    ActiveFlagSqlValue += "MonTime2="
+                                    records += "MonTime2="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["monday_start2"]), Convert.ToDateTime(dt.Rows[i]["monday_end2"]))
                                         + "\t";
-                                    ActiveFlagSqlValue += "MonTime3="
+                                    records += "MonTime3="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["monday_start3"]), Convert.ToDateTime(dt.Rows[i]["monday_end3"]))
                                         + "\t";
-                                    ActiveFlagSqlValue += "TueTime1="
+                                    records += "TueTime1="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["tuesday_start1"]), Convert.ToDateTime(dt.Rows[i]["tuesday_end1"]))
                                         + "\t";
-                                    ActiveFlagSqlValue += "TueTime2="
+                                    records += "TueTime2="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["tuesday_start2"]), Convert.ToDateTime(dt.Rows[i]["tuesday_end2"]))
                                         + "\t";
-                                    ActiveFlagSqlValue += "TueTime3="
+                                    records += "TueTime3="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["tuesday_start3"]), Convert.ToDateTime(dt.Rows[i]["tuesday_end3"]))
                                         + "\t";
-                                    ActiveFlagSqlValue += "WedTime1="
+                                    records += "WedTime1="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["wednesday_start1"]), Convert.ToDateTime(dt.Rows[i]["wednesday_end1"]))
                                         + "\t";
-                                    ActiveFlagSqlValue += "WedTime2="
+                                    records += "WedTime2="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["wednesday_start2"]), Convert.ToDateTime(dt.Rows[i]["wednesday_end2"]))
                                         + "\t";
-                                    ActiveFlagSqlValue += "WedTime3="
+                                    records += "WedTime3="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["wednesday_start3"]), Convert.ToDateTime(dt.Rows[i]["wednesday_end3"]))
                                         + "\t";
-                                    ActiveFlagSqlValue += "ThuTime1="
+                                    records += "ThuTime1="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["thursday_start1"]), Convert.ToDateTime(dt.Rows[i]["thursday_end1"]))
                                         + "\t";
-                                    ActiveFlagSqlValue += "ThuTime2="
+                                    records += "ThuTime2="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["thursday_start2"]), Convert.ToDateTime(dt.Rows[i]["thursday_end2"]))
                                         + "\t";
-                                    ActiveFlagSqlValue += "ThuTime3="
+                                    records += "ThuTime3="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["thursday_start3"]), Convert.ToDateTime(dt.Rows[i]["thursday_end3"]))
                                         + "\t";
-                                    ActiveFlagSqlValue += "FriTime1=" 
+                                    records += "FriTime1=" 
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["friday_start1"]), Convert.ToDateTime(dt.Rows[i]["friday_end1"]))
                                         + "\t"; 
-                                    ActiveFlagSqlValue +="FriTime2="
+                                    records +="FriTime2="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["friday_start2"]), Convert.ToDateTime(dt.Rows[i]["friday_end2"]))
                                         + "\t";
-                                    ActiveFlagSqlValue +="FriTime3="
+                                    records +="FriTime3="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["friday_start3"]), Convert.ToDateTime(dt.Rows[i]["friday_end3"]))
                                         + "\t";
-                                    ActiveFlagSqlValue +="SatTime1="
+                                    records +="SatTime1="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["saturday_start1"]), Convert.ToDateTime(dt.Rows[i]["saturday_end1"]))
                                         + "\t";
-                                    ActiveFlagSqlValue +="SatTime2="
+                                    records +="SatTime2="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["saturday_start2"]), Convert.ToDateTime(dt.Rows[i]["saturday_end2"]))
                                         + "\t";
-                                    ActiveFlagSqlValue +="SatTime3="
+                                    records +="SatTime3="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["saturday_start3"]), Convert.ToDateTime(dt.Rows[i]["saturday_end3"]))
                                         + "\t";
-                                    ActiveFlagSqlValue +="Hol1Time1="
+                                    records +="Hol1Time1="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype1_start1"]), Convert.ToDateTime(dt.Rows[i]["holidaytype1_end1"]))
                                         + "\t";
-                                    ActiveFlagSqlValue +="Hol1Time2="
+                                    records +="Hol1Time2="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype1_start2"]), Convert.ToDateTime(dt.Rows[i]["holidaytype1_end2"]))
                                         + "\t";
-                                    ActiveFlagSqlValue +="Hol1Time3="
+                                    records +="Hol1Time3="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype1_start3"]), Convert.ToDateTime(dt.Rows[i]["holidaytype1_end3"]))
                                         + "\t";
-                                    ActiveFlagSqlValue +="Hol2Time1="
+                                    records +="Hol2Time1="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype2_start1"]), Convert.ToDateTime(dt.Rows[i]["holidaytype2_end1"]))
                                         + "\t";
-                                    ActiveFlagSqlValue +="Hol2Time2="
+                                    records +="Hol2Time2="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype2_start2"]), Convert.ToDateTime(dt.Rows[i]["holidaytype2_end2"]))
                                         + "\t";
-                                    ActiveFlagSqlValue +="Hol2Time3="
+                                    records +="Hol2Time3="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype2_start3"]), Convert.ToDateTime(dt.Rows[i]["holidaytype2_end3"]))
                                         + "\t";
-                                    ActiveFlagSqlValue +="Hol3Time1="
+                                    records +="Hol3Time1="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype3_start1"]), Convert.ToDateTime(dt.Rows[i]["holidaytype3_end1"]))
                                         + "\t";
-                                    ActiveFlagSqlValue +="Hol3Time2="
+                                    records +="Hol3Time2="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype3_start2"]), Convert.ToDateTime(dt.Rows[i]["holidaytype3_end2"]))
                                         + "\t";
-                                    ActiveFlagSqlValue +="Hol3Time3="
+                                    records +="Hol3Time3="
                                         + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype3_start3"]), Convert.ToDateTime(dt.Rows[i]["holidaytype3_end3"]))
                                         + "\t";
                                     // Ends this timezone's record. The next matching timezone
                                     // starts on a new line.
-                                    ActiveFlagSqlValue += "\r\n";
+                                    records += "\r\n";
                                 }
                             }
                         }
@@ -179,101 +179,101 @@ namespace OBMEVAN.Access
                         {
                             // This branch is used when no authorizations are loaded. It writes the
                             // same 31-field layout for every timezone row without filtering.
-                            ActiveFlagSqlValue += "TimezoneId="
+                            records += "TimezoneId="
                                 + dt.Rows[i]["id"]
                                 + "\t";
-                            ActiveFlagSqlValue += "SunTime1="
+                            records += "SunTime1="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["sunday_start1"]), Convert.ToDateTime(dt.Rows[i]["sunday_end1"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "SunTime2="
+                            records += "SunTime2="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["sunday_start2"]), Convert.ToDateTime(dt.Rows[i]["sunday_end2"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "SunTime3="
+                            records += "SunTime3="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["sunday_start3"]), Convert.ToDateTime(dt.Rows[i]["sunday_end3"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "MonTime1="
+                            records += "MonTime1="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["monday_start1"]), Convert.ToDateTime(dt.Rows[i]["monday_end1"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "MonTime2="
+                            records += "MonTime2="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["monday_start2"]), Convert.ToDateTime(dt.Rows[i]["monday_end2"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "MonTime3="
+                            records += "MonTime3="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["monday_start3"]), Convert.ToDateTime(dt.Rows[i]["monday_end3"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "TueTime1="
+                            records += "TueTime1="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["tuesday_start1"]), Convert.ToDateTime(dt.Rows[i]["tuesday_end1"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "TueTime2="
+                            records += "TueTime2="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["tuesday_start2"]), Convert.ToDateTime(dt.Rows[i]["tuesday_end2"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "TueTime3="
+                            records += "TueTime3="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["tuesday_start3"]), Convert.ToDateTime(dt.Rows[i]["tuesday_end3"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "WedTime1="
+                            records += "WedTime1="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["wednesday_start1"]), Convert.ToDateTime(dt.Rows[i]["wednesday_end1"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "WedTime2="
+                            records += "WedTime2="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["wednesday_start2"]), Convert.ToDateTime(dt.Rows[i]["wednesday_end2"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "WedTime3="
+                            records += "WedTime3="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["wednesday_start3"]), Convert.ToDateTime(dt.Rows[i]["wednesday_end3"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "ThuTime1="
+                            records += "ThuTime1="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["thursday_start1"]), Convert.ToDateTime(dt.Rows[i]["thursday_end1"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "ThuTime2="
+                            records += "ThuTime2="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["thursday_start2"]), Convert.ToDateTime(dt.Rows[i]["thursday_end2"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "ThuTime3="
+                            records += "ThuTime3="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["thursday_start3"]), Convert.ToDateTime(dt.Rows[i]["thursday_end3"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "FriTime1="
+                            records += "FriTime1="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["friday_start1"]), Convert.ToDateTime(dt.Rows[i]["friday_end1"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "FriTime2="
+                            records += "FriTime2="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["friday_start2"]), Convert.ToDateTime(dt.Rows[i]["friday_end2"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "FriTime3="
+                            records += "FriTime3="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["friday_start3"]), Convert.ToDateTime(dt.Rows[i]["friday_end3"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "SatTime1="
+                            records += "SatTime1="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["saturday_start1"]), Convert.ToDateTime(dt.Rows[i]["saturday_end1"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "SatTime2="
+                            records += "SatTime2="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["saturday_start2"]), Convert.ToDateTime(dt.Rows[i]["saturday_end2"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "SatTime3="
+                            records += "SatTime3="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["saturday_start3"]), Convert.ToDateTime(dt.Rows[i]["saturday_end3"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "Hol1Time1="
+                            records += "Hol1Time1="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype1_start1"]), Convert.ToDateTime(dt.Rows[i]["holidaytype1_end1"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "Hol1Time2="
+                            records += "Hol1Time2="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype1_start2"]), Convert.ToDateTime(dt.Rows[i]["holidaytype1_end2"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "Hol1Time3="
+                            records += "Hol1Time3="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype1_start3"]), Convert.ToDateTime(dt.Rows[i]["holidaytype1_end3"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "Hol2Time1="
+                            records += "Hol2Time1="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype2_start1"]), Convert.ToDateTime(dt.Rows[i]["holidaytype2_end1"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "Hol2Time2="
+                            records += "Hol2Time2="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype2_start2"]), Convert.ToDateTime(dt.Rows[i]["holidaytype2_end2"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "Hol2Time3="
+                            records += "Hol2Time3="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype2_start3"]), Convert.ToDateTime(dt.Rows[i]["holidaytype2_end3"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "Hol3Time1="
+                            records += "Hol3Time1="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype3_start1"]), Convert.ToDateTime(dt.Rows[i]["holidaytype3_end1"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "Hol3Time2="
+                            records += "Hol3Time2="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype3_start2"]), Convert.ToDateTime(dt.Rows[i]["holidaytype3_end2"]))
                                 + "\t";
-                            ActiveFlagSqlValue += "Hol3Time3="
+                            records += "Hol3Time3="
                                 + DeviceHelper.ZKDateTimeConvert(Convert.ToDateTime(dt.Rows[i]["holidaytype3_start3"]), Convert.ToDateTime(dt.Rows[i]["holidaytype3_end3"]))
                                 + "\t";
                             // Ends the record for this timezone row.
-                            ActiveFlagSqlValue += "\r\n";
+                            records += "\r\n";
                         }
                     }
 
@@ -284,7 +284,7 @@ namespace OBMEVAN.Access
                     // The converter is given the first element by ref, so it writes into the array
                     // directly. It returns the number of bytes produced, and a value of 0 or less
                     // means the conversion failed.
-                    listlength = ProtocolDataToBuffer(ref buffer1[0], ActiveFlagSqlValue, tablestruct_fd, tabledesc_fd[3]);
+                    listlength = ProtocolDataToBuffer(ref buffer1[0], records, tablestruct_fd, tabledesc_fd[3]);
                     if (listlength > 0)
                     {
                         // Only the used prefix is written. For example, if the converter returns
@@ -355,7 +355,7 @@ namespace OBMEVAN.Access
                     // produces output through the fallback below.
                     if (m_Userauthorize != null)
                     {
-                        string ActiveFlagSqlValue = "";
+                        string records = "";
                         // The file is created before conversion. A failed conversion below returns
                         // 0 without writing any bytes to it.
                         FileStream fs = new FileStream(upath, FileMode.Create, FileAccess.Write);
@@ -379,15 +379,15 @@ namespace OBMEVAN.Access
                             // "Pin=5\tAuthorizeTimezoneId=1\tAuthorizeDoorId=1\t\r\nAuthorizeTimezoneId=2\tAuthorizeDoorId=3\t\r\n".
                             for (int i = 0; i < pins.Count; i++)
                             {
-                                ActiveFlagSqlValue += "Pin=" + pins[i] + "\t";
+                                records += "Pin=" + pins[i] + "\t";
                                 // Scans the whole table for each pin, so the work grows with pins
                                 // × rows. Row order within a pin follows the table order.
                                 for (int j = 0; j < m_Userauthorize.Rows.Count; j++)
                                 {
                                     if (pins[i].ToString() == m_Userauthorize.Rows[j]["Pin"].ToString())
                                     {
-                                        ActiveFlagSqlValue += "AuthorizeTimezoneId=" + m_Userauthorize.Rows[j]["AuthorizeTimezoneId"].ToString() + "\t";
-                                        ActiveFlagSqlValue += "AuthorizeDoorId=" + m_Userauthorize.Rows[j]["AuthorizeDoorId"] + "\t\r\n";
+                                        records += "AuthorizeTimezoneId=" + m_Userauthorize.Rows[j]["AuthorizeTimezoneId"].ToString() + "\t";
+                                        records += "AuthorizeDoorId=" + m_Userauthorize.Rows[j]["AuthorizeDoorId"] + "\t\r\n";
                                     }
                                 }
                             }
@@ -396,7 +396,7 @@ namespace OBMEVAN.Access
                             // converter writes from index 0 and returns the byte count.
                             byte[] buffer1 = new byte[1024 * 1024];
                             int listlength = 0;
-                            listlength = ProtocolDataToBuffer(ref buffer1[0], ActiveFlagSqlValue, tablestruct_fd, tabledesc_fd[1]);
+                            listlength = ProtocolDataToBuffer(ref buffer1[0], records, tablestruct_fd, tabledesc_fd[1]);
                             // A count of 0 or less means the conversion failed, and the method
                             // reports 0.
                             if (listlength <= 0)
@@ -420,12 +420,12 @@ namespace OBMEVAN.Access
                             // With no authorization rows, a single fixed record is written: pin 1,
                             // timezone 1, door 1. This way the output file is never empty of
                             // records.
-                            ActiveFlagSqlValue = "Pin=1\tAuthorizeTimezoneId=1\tAuthorizeDoorId=1\t\r\n";
+                            records = "Pin=1\tAuthorizeTimezoneId=1\tAuthorizeDoorId=1\t\r\n";
                             byte[] buffer1 = new byte[1024 * 1024];
                             int listlength = 0;
                             // The fixed record goes through the same table structure and
                             // conversion as real data.
-                            listlength = ProtocolDataToBuffer(ref buffer1[0], ActiveFlagSqlValue, tablestruct_fd, tabledesc_fd[1]);
+                            listlength = ProtocolDataToBuffer(ref buffer1[0], records, tablestruct_fd, tabledesc_fd[1]);
                             if (listlength <= 0)
                             {
                                 fs.Close();
