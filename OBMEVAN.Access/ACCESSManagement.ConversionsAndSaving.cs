@@ -32,16 +32,11 @@ namespace OBMEVAN.Access
                 {
                     try
                     {
-                        string CapCity, SurCity, UseCity;
-                        CapCity = "";
-                        SurCity = "";
-                        UseCity = "";
-                        string strvolume = item.Name;
-                        CapCity = convertBit(item.TotalSize);
-                        SurCity = convertBit(item.TotalFreeSpace);
-                        UseCity = convertBit(item.TotalSize - item.TotalFreeSpace);
+                        string capacity = convertBit(item.TotalSize);
+                        string free = convertBit(item.TotalFreeSpace);
+                        string used = convertBit(item.TotalSize - item.TotalFreeSpace);
 
-                        label6.Text = ShowMsgInfos.GetInfo("DiskCapacity", "磁盘容量:") + CapCity; label6.Text += ShowMsgInfos.GetInfo("Surplus", "剩余:") + SurCity; label6.Text += ShowMsgInfos.GetInfo("UsedSpace", "已用空间:") + UseCity;
+                        label6.Text = ShowMsgInfos.GetInfo("DiskCapacity", "磁盘容量:") + capacity; label6.Text += ShowMsgInfos.GetInfo("Surplus", "剩余:") + free; label6.Text += ShowMsgInfos.GetInfo("UsedSpace", "已用空间:") + used;
                     }
                     catch (System.Exception)
                     {
@@ -76,9 +71,8 @@ namespace OBMEVAN.Access
                 FileInfo file = fileinfo[i] as FileInfo;
                 if (file == null)
                 {
-                    string b = fileinfo[i].Name as string;
-                    string[] a = b.Split('_');
-                    if (a.Length == 2 && a[1].ToLower() == "udata")
+                    string[] parts = fileinfo[i].Name.Split('_');
+                    if (parts.Length == 2 && parts[1].ToLower() == "udata")
                     {
                         files.Add(fileinfo[i]);
                     }

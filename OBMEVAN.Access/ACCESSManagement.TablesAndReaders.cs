@@ -344,8 +344,8 @@ namespace OBMEVAN.Access
             UserInfo ui;
             List<UserInfo> users, lstUser_ToImp = new List<UserInfo>();
 
-            OBMEVAN.Data.BLL.UDisk.UDiskBll UDiskBll = new OBMEVAN.Data.BLL.UDisk.UDiskBll(SDKType.ZEMSDK_1_In_3);
-            UDiskBll.ImportUserInfo(out users, PinWidth, IsTFT);
+            OBMEVAN.Data.BLL.UDisk.UDiskBll reader = new OBMEVAN.Data.BLL.UDisk.UDiskBll(SDKType.ZEMSDK_1_In_3);
+            reader.ImportUserInfo(out users, PinWidth, IsTFT);
             lstUser_ToImp.AddRange(users);
 
             // Maps each internal user id to its badge number, keeping the first badge met for a
@@ -407,8 +407,8 @@ namespace OBMEVAN.Access
             string pin;
             Template fp;
             List<Template> fps;
-            OBMEVAN.Data.BLL.UDisk.UDiskBll UDiskBll = new OBMEVAN.Data.BLL.UDisk.UDiskBll(SDKType.ZEMSDK_1_In_3);           
-            UDiskBll.ImportFingerPrint(FpVersion, out fps);
+            OBMEVAN.Data.BLL.UDisk.UDiskBll reader = new OBMEVAN.Data.BLL.UDisk.UDiskBll(SDKType.ZEMSDK_1_In_3);           
+            reader.ImportFingerPrint(FpVersion, out fps);
 
             Dictionary<int, Template> dic;
             for (int j = 0; j < fps.Count; j++)
@@ -438,8 +438,8 @@ namespace OBMEVAN.Access
                 }
             }
 
-            UDiskBll = new OBMEVAN.Data.BLL.UDisk.UDiskBll(SDKType.StandaloneSDK);
-            UDiskBll.ImportFingerPrint(FpVersion, out fps);
+            reader = new OBMEVAN.Data.BLL.UDisk.UDiskBll(SDKType.StandaloneSDK);
+            reader.ImportFingerPrint(FpVersion, out fps);
             for (int j = 0; j < fps.Count; j++)
             {
                 fp = fps[j];
@@ -498,8 +498,8 @@ namespace OBMEVAN.Access
             List<FaceTemp> facesToImport = new List<FaceTemp>();
 
             dicUID_FaceTemp = new Dictionary<string, Dictionary<int, FaceTemp>>();
-            OBMEVAN.Data.BLL.UDisk.UDiskBll UDiskBll = new OBMEVAN.Data.BLL.UDisk.UDiskBll(SDKType.ZEMSDK_1_In_3);
-            UDiskBll.ImportFaceTemplate(out faceTempList);
+            OBMEVAN.Data.BLL.UDisk.UDiskBll reader = new OBMEVAN.Data.BLL.UDisk.UDiskBll(SDKType.ZEMSDK_1_In_3);
+            reader.ImportFaceTemplate(out faceTempList);
             for (int k = 0; k < faceTempList.Count; k++)
             {
                 face = faceTempList[k];
@@ -595,15 +595,15 @@ namespace OBMEVAN.Access
             //PIN_FingerId dicPinFingerId_FV
             FingerVein fv;
             List<FingerVein> fvs;
-            List<FingerVein> lstUser_ToImp = new List<FingerVein>();
+            List<FingerVein> veinsToImport = new List<FingerVein>();
 
             dicPinFingerId_FV = new Dictionary<string, Dictionary<int, FingerVein>>();
-            OBMEVAN.Data.BLL.UDisk.UDiskBll UDiskBll = new OBMEVAN.Data.BLL.UDisk.UDiskBll(SDKType.ZEMSDK_1_In_3);
-            UDiskBll.ImportFingerVein(out fvs);
-            lstUser_ToImp.AddRange(fvs);
-            for (int k = 0; k < lstUser_ToImp.Count; k++)
+            OBMEVAN.Data.BLL.UDisk.UDiskBll reader = new OBMEVAN.Data.BLL.UDisk.UDiskBll(SDKType.ZEMSDK_1_In_3);
+            reader.ImportFingerVein(out fvs);
+            veinsToImport.AddRange(fvs);
+            for (int k = 0; k < veinsToImport.Count; k++)
             {
-                fv = lstUser_ToImp[k];
+                fv = veinsToImport[k];
                 // Records with a null or blank pin are skipped, so no vein template ends up under
                 // an empty key.
                 if (fv.Pin == null || fv.Pin.Trim() == "")
