@@ -546,20 +546,13 @@ namespace OBMEVAN.Access
                     }
                     // Each device gets its own copies of the empty tables, so the tables stored in
                     // hashUpdate do not share rows across devices.
-                    DataTable userTable = new DataTable();
-                    userTable = m_userData.Copy();
+                    DataTable userTable = m_userData.Copy();
 
-                    DataTable templateTable = new DataTable();
-                    templateTable = m_Templatetable.Copy();
+                    DataTable templateTable = m_Templatetable.Copy();
 
-                    DataTable deviceHolidayTable = new DataTable();
-                    deviceHolidayTable = holidayTable.Copy();
+                    DataTable deviceHolidayTable = holidayTable.Copy();
 
-                    DataTable TimezoneTable = new DataTable();
-                    TimezoneTable = m_TimezoneTable.Copy();
-
-                    DataTable FaceTable = new DataTable();
-                    FaceTable = m_FaceTable.Copy();
+                    DataTable FaceTable = m_FaceTable.Copy();
 
                     //枚举文件
                     List<FileInfo> list = ListFiles(new DirectoryInfo(path));//加载每个设备下的U盘文件

@@ -38,11 +38,11 @@ namespace UDiskDecodeData
             int i, chInit, chEnd;
             int Count = 0;
             i = 0;
-            int strLen = data.Length;
+            int length = data.Length;
             short chLast;
-            string Result = new string('0', strLen / 2 + 1);
+            string Result = new string('0', length / 2 + 1);
             char[] cs = Result.ToCharArray();
-            for (; i < strLen; i = i + 2)
+            for (; i < length; i = i + 2)
             {
                 chInit = (data[i] - 120);
                 chLast = (Int16)(data[i + 1]);
